@@ -1,5 +1,6 @@
 namespace Launcher
 {
+    using App.Launcher;
     using Support;
     using System;
     using System.Collections.Generic;

@@ -24,11 +24,11 @@ namespace App.Launcher
 			contextMenuStrip.Items.Add(toolStripMenuItem);
 			control.ContextMenuStrip = contextMenuStrip;
 			// Registers a callback that retranslates the menu item when the language changes.
-			SettingsStore.Instance.pn(delegate (string l)
+			SettingsStore.Instance.AddLanguageChangedHandler(delegate (string l)
 			{
 				try
 				{
-					toolStripMenuItem.Text = Localizer.ow(StringTable.GetString140(), l, Array.Empty<object>());
+					toolStripMenuItem.Text = LanguageSwitcher.Translate(StringTable.GetString140(), l, Array.Empty<object>());
 				}
 				catch
 				{
@@ -89,11 +89,11 @@ namespace App.Launcher
 			}
 			container.Controls.Add(button);
 			button.BringToFront();
-			SettingsStore.Instance.pn(delegate (string l)
+			SettingsStore.Instance.AddLanguageChangedHandler(delegate (string l)
 			{
 				try
 				{
-					button.Text = Localizer.ow(StringTable.GetString140(), l, Array.Empty<object>());
+					button.Text = LanguageSwitcher.Translate(StringTable.GetString140(), l, Array.Empty<object>());
 				}
 				catch
 				{
@@ -106,7 +106,7 @@ namespace App.Launcher
 		{
 			try
 			{
-				return Localizer.ow(StringTable.GetString140(), SettingsStore.Instance.Current.Language, Array.Empty<object>());
+				return LanguageSwitcher.Translate(StringTable.GetString140(), SettingsStore.Instance.Current.Language, Array.Empty<object>());
 			}
 			catch
 			{

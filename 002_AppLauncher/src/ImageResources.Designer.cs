@@ -90,5 +90,109 @@ namespace App.Launcher
                 return ((Bitmap)(ResourceManager.GetObject(StringTable.GetString301(), resourceCulture)));
             }
         }
+
+        internal static Bitmap Jugar_n
+        {
+            get
+            {
+                return ((Bitmap)(ResourceManager.GetObject(StringTable.GetString293(), resourceCulture)));
+            }
+        }
+
+        internal static Bitmap Jugar_d
+        {
+            get
+            {
+                return ((Bitmap)(ResourceManager.GetObject(StringTable.GetString291(), resourceCulture)));
+            }
+        }
+
+        internal static Bitmap Jugar_h
+        {
+            get
+            {
+                return ((Bitmap)(ResourceManager.GetObject(StringTable.GetString292(), resourceCulture)));
+            }
+        }
+
+        internal static Bitmap Jugar_c
+        {
+            get
+            {
+                return ((Bitmap)(ResourceManager.GetObject(StringTable.GetString354(), resourceCulture)));
+            }
+        }
+
+        internal static Bitmap Config_n
+        {
+            get
+            {
+                return ((Bitmap)(ResourceManager.GetObject(StringTable.GetString355(), resourceCulture)));
+            }
+        }
+
+        internal static Bitmap Config_h
+        {
+            get
+            {
+                return ((Bitmap)(ResourceManager.GetObject(StringTable.GetString356(), resourceCulture)));
+            }
+        }
+
+        internal static Bitmap Config_c
+        {
+            get
+            {
+                return ((Bitmap)(ResourceManager.GetObject(StringTable.GetString357(), resourceCulture)));
+            }
+        }
+
+        internal static Bitmap Cerrar_n
+        {
+            get
+            {
+                return ((Bitmap)(ResourceManager.GetObject(StringTable.GetString288(), resourceCulture)));
+            }
+        }
+
+        internal static Bitmap Cerrar_h
+        {
+            get
+            {
+                return ((Bitmap)(ResourceManager.GetObject(StringTable.GetString287(), resourceCulture)));
+            }
+        }
+
+        internal static Bitmap Cerrar_c
+        {
+            get
+            {
+                return ((Bitmap)(ResourceManager.GetObject(StringTable.GetString358(), resourceCulture)));
+            }
+        }
+
+        internal static Bitmap MuLogo
+        {
+            get
+            {
+                return ((Bitmap)(ResourceManager.GetObject(StringTable.GetString359(), resourceCulture)));
+            }
+        }
+
+        internal static Bitmap CurrentProgress
+        {
+            get
+            {
+                return ((Bitmap)(ResourceManager.GetObject(StringTable.GetString290(), resourceCulture)));
+            }
+        }
+
+        internal static Bitmap CompleteProgress
+        {
+            get
+            {
+                return ((Bitmap)(ResourceManager.GetObject(StringTable.GetString289(), resourceCulture)));
+            }
+        }
     }
 }

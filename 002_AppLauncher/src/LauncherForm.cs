@@ -70,7 +70,7 @@ namespace App.Launcher
         private async void ConfigButton_Click(object sender, EventArgs e)
         {
             DialogResult result;
-            using (var dialog = new OptionsForm())
+            using (var dialog = new OptionsForm4())
             {
                 result = dialog.ShowDialog(this);
             }

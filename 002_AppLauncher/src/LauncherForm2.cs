@@ -44,13 +44,13 @@ namespace App.Launcher
         {
             PrepareImages();
 
-            btnPlay.Font = FontFactory.LoadFont(StringTable.GetString273(), 16f, FontStyle.Regular);
+            btnPlay.Font = FontFactory.GetFont(StringTable.GetString273(), 16f, FontStyle.Regular);
             // Falls back to a default language when no setting has been saved yet.
             string lang = SettingsStore.Instance.Current.Language ?? StringTable.GetString88();
-            LanguageSwitcher.UpdateUiTexts(this, lang);
+            LanguageSwitcher.Apply(this, lang);
 
             // Subscribes to later language changes so texts refresh without reopening the form.
-            SettingsStore.Instance.Add(OnLanguageChanged);
+            SettingsStore.Instance.AddLanguageChangedHandler(OnLanguageChanged);
 
             _controller = new WebViewHost(webView);
             // Not awaited, so Load finishes before WebView2 setup completes.
@@ -105,10 +105,10 @@ namespace App.Launcher
 
         private void PrepareImages()
         {
-            ButtonStyler.SetButtonImages(btnPlay, GameResources.Jugar_n, GameResources.Jugar_d, GameResources.Jugar_h, GameResources.Jugar_h);
-            ButtonStyler.SetButtonImages(RetryButton, GameResources.Boton_n, GameResources.Boton_n, GameResources.Boton_h, GameResources.Boton_h);
-            ButtonStyler.SetButtonImages(ExitButton, GameResources.Boton_n, GameResources.Boton_n, GameResources.Boton_h, GameResources.Boton_h);
-            ButtonStyler.SetButtonImages(btnClose, GameResources.Cerrar_n, GameResources.Cerrar_n, GameResources.Cerrar_h, GameResources.Cerrar_h);
+            ButtonStyler.Apply(btnPlay, GameResources.Jugar_n, GameResources.Jugar_d, GameResources.Jugar_h, GameResources.Jugar_h);
+            ButtonStyler.Apply(RetryButton, GameResources.Boton_n, GameResources.Boton_n, GameResources.Boton_h, GameResources.Boton_h);
+            ButtonStyler.Apply(ExitButton, GameResources.Boton_n, GameResources.Boton_n, GameResources.Boton_h, GameResources.Boton_h);
+            ButtonStyler.Apply(btnClose, GameResources.Cerrar_n, GameResources.Cerrar_n, GameResources.Cerrar_h, GameResources.Cerrar_h);
         }
 
         private void UpdateProgressFromService(DownloadProgress info)
@@ -159,7 +159,7 @@ namespace App.Launcher
 
         private void OnLanguageChanged(string lang)
         {
-            LanguageSwitcher.UpdateUiTexts(this, lang);
+            LanguageSwitcher.Apply(this, lang);
         }
 
         protected override void Dispose(bool disposing)

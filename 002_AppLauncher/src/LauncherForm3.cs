@@ -52,10 +52,10 @@ namespace App.Launcher
             btnPlay.Font = FontFactory.GetFont(StringTable.GetString273(), 16f, FontStyle.Regular);
             // Falls back to a default language when none is stored.
             var lang = SettingsStore.Instance.Current.Language ?? StringTable.GetString88();
-            LanguageSwitcher.Localize(this, lang);
+            LanguageSwitcher.Apply(this, lang);
             // The language handler stays subscribed for the form's lifetime; nothing here
             // unsubscribes it.
-            SettingsStore.Instance.SubscribeLanguageChanged(OnLanguageChanged);
+            SettingsStore.Instance.AddLanguageChangedHandler(OnLanguageChanged);
             bgmManager = new WebViewHost(webViewControl);
             // Not awaited; the form finishes loading while the browser starts.
             bgmManager.InitializeAsync();
@@ -89,7 +89,7 @@ namespace App.Launcher
         }
         private void ApplySkinImages()
         {
-            FontFactory.GetFont(StringTable.GetString273(), Resources2.Usuzi_Font);
+            FontFactory.LoadFont(StringTable.GetString273(), Resources2.Usuzi_Font);
             var settings = WindowInfoProvider.Current;
             if (!string.IsNullOrWhiteSpace(settings.WindowTitle))
             {
@@ -116,7 +116,7 @@ namespace App.Launcher
         {
             if (!string.IsNullOrEmpty(progress.StatusKey))
             {
-                lblFile.Text = LanguageSwitcher.Localize(progress.StatusKey, SettingsStore.Instance.Current.Language, progress.Args);
+                lblFile.Text = LanguageSwitcher.Translate(progress.StatusKey, SettingsStore.Instance.Current.Language, progress.Args);
             }
 
             // A zero or unknown size skips the update entirely, which avoids dividing by zero and
@@ -389,7 +389,7 @@ namespace App.Launcher
 
         private void OnLanguageChanged(string newLang)
         {
-            LanguageSwitcher.Localize(this, newLang);
+            LanguageSwitcher.Apply(this, newLang);
         }
     }
 }

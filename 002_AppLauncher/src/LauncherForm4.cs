@@ -57,8 +57,8 @@ public class LauncherForm4 : Form
         ApplyButtonStyles();
         // Falls back to a default language when no language has been saved yet.
         System.String language = SettingsStore.Instance.Current.Language ?? StringTable.GetString88();
-        LanguageSwitcher.Localize(this, language);
-        SettingsStore.Instance.SubscribeLanguageChanged(this.OnLanguageChanged);
+        LanguageSwitcher.Apply(this, language);
+        SettingsStore.Instance.AddLanguageChangedHandler(this.OnLanguageChanged);
 
         webViewHost = new WebViewHost(webView);
         webViewHost.InitializeAsync();
@@ -73,7 +73,7 @@ public class LauncherForm4 : Form
         // The main window is hidden while the modal options dialog is open and is shown again
         // after the dialog closes.
         Opacity = 0.0;
-        using (OptionsForm5 optionsForm = new OptionsForm5())
+        using (OptionsForm4 optionsForm = new OptionsForm4())
         {
             dialogResult = optionsForm.ShowDialog(this);
         }
@@ -112,9 +112,9 @@ public class LauncherForm4 : Form
 
     private void ApplyButtonStyles()
     {
-        ButtonStyler.ApplyStateImages(UpdateButton, ImageResources2.Button_n, ImageResources2.Button_d, ImageResources2.Button_h, ImageResources2.Button_h);
-        ButtonStyler.ApplyStateImages(OptionsButton, ImageResources2.Button_n, ImageResources2.Button_d, ImageResources2.Button_h, ImageResources2.Button_h);
-        ButtonStyler.ApplyStateImages(ExitButton, ImageResources2.Button_n, ImageResources2.Button_d, ImageResources2.Button_h, ImageResources2.Button_h);
+        ButtonStyler.Apply(UpdateButton, ImageResources.Button_n, ImageResources.Button_d, ImageResources.Button_h, ImageResources.Button_h);
+        ButtonStyler.Apply(OptionsButton, ImageResources.Button_n, ImageResources.Button_d, ImageResources.Button_h, ImageResources.Button_h);
+        ButtonStyler.Apply(ExitButton, ImageResources.Button_n, ImageResources.Button_d, ImageResources.Button_h, ImageResources.Button_h);
     }
 
     private void OnProgress(DownloadProgress progress)
@@ -122,7 +122,7 @@ public class LauncherForm4 : Form
         // An empty status key keeps the current status text.
         if (!string.IsNullOrEmpty(progress.StatusKey))
         {
-            StatusLabel.Text = LanguageSwitcher.Localize(progress.StatusKey, SettingsStore.Instance.Current.Language, progress.Args);
+            StatusLabel.Text = LanguageSwitcher.Translate(progress.StatusKey, SettingsStore.Instance.Current.Language, progress.Args);
         }
 
         // A total of zero or less leaves the bar unchanged and avoids dividing by zero.
@@ -197,7 +197,7 @@ public class LauncherForm4 : Form
         titleLabel.TabIndex = 0;
         titleLabel.Text = StringTable.GetString84();
         webPanel.BackColor = System.Drawing.SystemColors.Control;
-        webPanel.BackgroundImage = ImageResources2.MainImage;
+        webPanel.BackgroundImage = ImageResources.MainImage;
         webPanel.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
         webPanel.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
         webPanel.Controls.Add(webView);
@@ -303,7 +303,7 @@ public class LauncherForm4 : Form
         ExitButton.UseVisualStyleBackColor = false;
         ExitButton.Click += new System.EventHandler(ExitButton_Click);
         this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
-        this.BackgroundImage = ImageResources2.MainBackground;
+        this.BackgroundImage = ImageResources.MainBackground;
         this.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
         this.ClientSize = new System.Drawing.Size(450, 458);
         this.Controls.Add(StatusLabel);
@@ -329,6 +329,6 @@ public class LauncherForm4 : Form
 
     private void OnLanguageChanged(string language)
     {
-        LanguageSwitcher.Localize(this, language);
+        LanguageSwitcher.Apply(this, language);
     }
 }

@@ -38,9 +38,9 @@ namespace App.Launcher {
     private void MainForm_Load( object sender, EventArgs e ) {
       StyleButtons();
       var lang = SettingsStore.Instance.Current.Language ?? StringTable.GetString88();
-      LanguageSwitcher.ow( this, lang );
+      LanguageSwitcher.Apply( this, lang );
       // Registers for later language changes, which reapply the texts to this form.
-      SettingsStore.Instance.pn( new Action<string>( OnLanguageChanged ) );
+      SettingsStore.Instance.AddLanguageChangedHandler( new Action<string>( OnLanguageChanged ) );
 
       webViewHost = new WebViewHost( WebView );
       // Not awaited, so loading continues while the web view initialises.
@@ -88,14 +88,14 @@ namespace App.Launcher {
     }
 
     private void StyleButtons() {
-      ButtonStyler.ka( Button1, ImageResources.Button_n, ImageResources.Button_d, ImageResources.Button_h, ImageResources.Button_h );
-      ButtonStyler.ka( Button2, ImageResources.Button_n, ImageResources.Button_d, ImageResources.Button_h, ImageResources.Button_h );
-      ButtonStyler.ka( Button3, ImageResources.Button_n, ImageResources.Button_d, ImageResources.Button_h, ImageResources.Button_h );
+      ButtonStyler.Apply( Button1, ImageResources.Button_n, ImageResources.Button_d, ImageResources.Button_h, ImageResources.Button_h );
+      ButtonStyler.Apply( Button2, ImageResources.Button_n, ImageResources.Button_d, ImageResources.Button_h, ImageResources.Button_h );
+      ButtonStyler.Apply( Button3, ImageResources.Button_n, ImageResources.Button_d, ImageResources.Button_h, ImageResources.Button_h );
     }
 
     private void OnProgress( DownloadProgress e ) {
       if ( !string.IsNullOrEmpty( e.StatusKey ) )
-        LabelStatus.Text = LanguageSwitcher.ow( e.StatusKey, SettingsStore.Instance.Current.Language, e.Args );
+        LabelStatus.Text = LanguageSwitcher.Translate( e.StatusKey, SettingsStore.Instance.Current.Language, e.Args );
 
       // A zero or unknown total leaves the bar at its last value and avoids dividing by zero.
       if ( e.TotalBytes > 0L ) {
@@ -325,6 +325,6 @@ namespace App.Launcher {
 
     #endregion
 
-    private void OnLanguageChanged( string lang ) => LanguageSwitcher.ow( this, lang );
+    private void OnLanguageChanged( string lang ) => LanguageSwitcher.Apply( this, lang );
   }
 }

@@ -35,7 +35,7 @@ namespace App.Launcher
             // Runs after _3_Datos has checked a radio button, which already switched the language
             // through CheckedChanged; this call then applies the language handed over by pn to the
             // whole form.
-            SettingsStore.Instance.pn(_4_AplicarIdioma);
+            SettingsStore.Instance.AddLanguageChangedHandler(_4_AplicarIdioma);
             ContextMenuHelper.CreateRetryButton(OkButton);
         }  
         /// <summary>
@@ -60,8 +60,8 @@ namespace App.Launcher
 
         private void _1_Propiedades()
         {
-            ButtonStyler.ka(OkButton, GameResources.Boton_n, GameResources.Boton_n, GameResources.Boton_h, GameResources.Boton_h);
-            ButtonStyler.ka(CancelButton, GameResources.Boton_n, GameResources.Boton_n, GameResources.Boton_h, GameResources.Boton_h);
+            ButtonStyler.Apply(OkButton, GameResources.Boton_n, GameResources.Boton_n, GameResources.Boton_h, GameResources.Boton_h);
+            ButtonStyler.Apply(CancelButton, GameResources.Boton_n, GameResources.Boton_n, GameResources.Boton_h, GameResources.Boton_h);
         }
 
         #endregion
@@ -72,7 +72,7 @@ namespace App.Launcher
             // The catalog is wrapped in a BindingSource because a dictionary cannot serve as a
             // DataSource directly; each row is a KeyValuePair whose Key and Value are reached
             // through the DisplayMember and ValueMember names set next.
-            ResolutionComboBox.DataSource = new BindingSource(OptionCatalog.pc, null);
+            ResolutionComboBox.DataSource = new BindingSource(OptionCatalog.Resolutions, null);
             ResolutionComboBox.DisplayMember = StringTable.GetString230();
             ResolutionComboBox.ValueMember = StringTable.GetString231();
         }
@@ -88,7 +88,7 @@ namespace App.Launcher
                 // A stored resolution is applied only when the catalog still holds that key, so a
                 // stale or unknown value leaves the combo on its default entry instead of having
                 // SelectedValue silently fail to match.
-                if (OptionCatalog.pc.ContainsKey(oc.Resolution.Value))
+                if (OptionCatalog.Resolutions.ContainsKey(oc.Resolution.Value))
                 {
                     ResolutionComboBox.SelectedValue = oc.Resolution;
                 }
@@ -119,7 +119,7 @@ namespace App.Launcher
             // The language is accepted only when it is a known catalog key; an unknown or null
             // value leaves every radio button unchecked, and saving then falls back to the first
             // language.
-            if (oc.Language != null && OptionCatalog.pb.ContainsKey(oc.Language))
+            if (oc.Language != null && OptionCatalog.Languages.ContainsKey(oc.Language))
             {
                 var idioma = oc.Language;
                 if (idioma == StringTable.GetString88())
@@ -175,8 +175,8 @@ namespace App.Launcher
 
             // The chosen language is passed to pn before po runs, so whatever po does with the
             // settings sees the language picked in this dialog.
-            cl.pn(oa);
-            cl.po();
+            cl.SetLanguage(oa);
+            cl.Save();
         }
 
         #endregion
@@ -190,19 +190,19 @@ namespace App.Launcher
         private void _4_CambioIdioma_ES(object sender, EventArgs e)
         {
             var gv = StringTable.GetString88();
-            LanguageSwitcher.ow(this, gv);
+            LanguageSwitcher.Apply(this, gv);
         }
 
         private void _4_CambioIdioma_EN(object sender, EventArgs e)
         {
             var gv = StringTable.GetString91();
-            LanguageSwitcher.ow(this, gv);
+            LanguageSwitcher.Apply(this, gv);
         }
 
         private void _4_CambioIdioma_CH(object sender, EventArgs e)
         {
             var gv = StringTable.GetString144();
-            LanguageSwitcher.ow(this, gv);
+            LanguageSwitcher.Apply(this, gv);
         }
 
         #endregion
@@ -531,7 +531,7 @@ namespace App.Launcher
         /// </summary>
         private void _4_AplicarIdioma(string a_Idioma)
         {
-            LanguageSwitcher.ow(this, a_Idioma);
+            LanguageSwitcher.Apply(this, a_Idioma);
         }
 
         #endregion

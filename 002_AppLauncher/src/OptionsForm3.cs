@@ -27,7 +27,7 @@ namespace App.Launcher {
             ApplyButtonImages();
             BindResolutions();
             LoadSettings();
-            SettingsStore.Instance.SubscribeLanguage(new System.Action<string>(OnLanguageChanged));
+            SettingsStore.Instance.AddLanguageChangedHandler(new System.Action<string>(OnLanguageChanged));
             ContextMenuHelper.CreateRetryButton((System.Windows.Forms.Control)OkButton);
         }
 
@@ -41,8 +41,8 @@ namespace App.Launcher {
         }
 
         private void ApplyButtonImages() {
-            ButtonStyler.SetStateImages((System.Windows.Forms.Control)OkButton, (System.Drawing.Image)Resources2.Boton_n, (System.Drawing.Image)Resources2.Boton_n, (System.Drawing.Image)Resources2.Boton_h, (System.Drawing.Image)Resources2.Boton_h);
-            ButtonStyler.SetStateImages((System.Windows.Forms.Control)CancelButton, (System.Drawing.Image)Resources2.Boton_n, (System.Drawing.Image)Resources2.Boton_n, (System.Drawing.Image)Resources2.Boton_h, (System.Drawing.Image)Resources2.Boton_h);
+            ButtonStyler.Apply((System.Windows.Forms.Control)OkButton, (System.Drawing.Image)Resources2.Boton_n, (System.Drawing.Image)Resources2.Boton_n, (System.Drawing.Image)Resources2.Boton_h, (System.Drawing.Image)Resources2.Boton_h);
+            ButtonStyler.Apply((System.Windows.Forms.Control)CancelButton, (System.Drawing.Image)Resources2.Boton_n, (System.Drawing.Image)Resources2.Boton_n, (System.Drawing.Image)Resources2.Boton_h, (System.Drawing.Image)Resources2.Boton_h);
         }
 
         private void BindResolutions() {
@@ -108,17 +108,17 @@ namespace App.Launcher {
 
         private void FirstLanguageRadio_CheckedChanged(object sender, System.EventArgs e) {
             string language = StringTable.GetString88();
-            LanguageSwitcher.ApplyLanguage((System.Windows.Forms.Control)this, language);
+            LanguageSwitcher.Apply((System.Windows.Forms.Control)this, language);
         }
 
         private void SecondLanguageRadio_CheckedChanged(object sender, System.EventArgs e) {
             string language = StringTable.GetString91();
-            LanguageSwitcher.ApplyLanguage((System.Windows.Forms.Control)this, language);
+            LanguageSwitcher.Apply((System.Windows.Forms.Control)this, language);
         }
 
         private void ThirdLanguageRadio_CheckedChanged(object sender, System.EventArgs e) {
             string language = StringTable.GetString144();
-            LanguageSwitcher.ApplyLanguage((System.Windows.Forms.Control)this, language);
+            LanguageSwitcher.Apply((System.Windows.Forms.Control)this, language);
         }
 
         protected override void Dispose(bool disposing) {
@@ -370,7 +370,7 @@ namespace App.Launcher {
         }
 
         private void OnLanguageChanged(string language) {
-            LanguageSwitcher.ApplyLanguage((System.Windows.Forms.Control)this, language);
+            LanguageSwitcher.Apply((System.Windows.Forms.Control)this, language);
         }
     }
 

@@ -23,7 +23,7 @@ namespace App.Launcher
 
             // Registered after LoadSettings, so radio buttons checked while loading do not raise
             // this callback; later language changes from the store rewrite this dialog's text.
-            SettingsStore.Instance.OnLanguageChanged(OnLanguageChanged);
+            SettingsStore.Instance.AddLanguageChangedHandler(OnLanguageChanged);
 
             // Called once the button styles are in place.
             ContextMenuHelper.CreateRetryButton(OkButton);
@@ -46,19 +46,19 @@ namespace App.Launcher
         {
             // Applied as soon as the button changes state, before anything is saved.
             var lang = StringTable.GetString88();
-            LanguageSwitcher.ApplyLanguage(this, lang);
+            LanguageSwitcher.Apply(this, lang);
         }
 
         private void LanguageRadioButton2_CheckedChanged(object sender, EventArgs e)
         {
             var lang = StringTable.GetString91();
-            LanguageSwitcher.ApplyLanguage(this, lang);
+            LanguageSwitcher.Apply(this, lang);
         }
 
         private void LanguageRadioButton3_CheckedChanged(object sender, EventArgs e)
         {
             var lang = StringTable.GetString144();
-            LanguageSwitcher.ApplyLanguage(this, lang);
+            LanguageSwitcher.Apply(this, lang);
         }
 
         private void ApplyButtonStyles()
@@ -177,7 +177,7 @@ namespace App.Launcher
 
         private void OnLanguageChanged(string language)
         {
-            LanguageSwitcher.ApplyLanguage(this, language);
+            LanguageSwitcher.Apply(this, language);
         }
 
         protected override void Dispose(bool disposing)

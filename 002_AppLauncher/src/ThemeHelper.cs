@@ -14,9 +14,9 @@ namespace App.Launcher {
             // Theme 6 and any unknown value reach the default branch; the server argument is not
             // used here.
             switch( theme ) {
-            case 1: return new dm();
+            case 1: return new MainForm();
             case 2: return new LauncherForm4();
-            case 3: return new dc();
+            case 3: return new LauncherForm3();
             case 4: return new LauncherForm3();
             case 5: return new LauncherForm2();
             default: return new LauncherForm();

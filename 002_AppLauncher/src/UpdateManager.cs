@@ -4,13 +4,15 @@ using System.IO;
 using System.Net.Http;
 using System.Threading.Tasks;
 using App.Resources;
+using Launcher;
+using Support;
 
 namespace App.Launcher {
     public class UpdateManager {
         private readonly az session = new az();
         private readonly z manifestLoader = new z();
         private readonly t fileChecker = new t();
-        private readonly m downloader = new m();
+        private readonly FileDownloader downloader = new FileDownloader();
 
         /// <summary>
         /// Runs the update in a fixed order: session, signed manifest, file check, download,
@@ -35,7 +37,7 @@ namespace App.Launcher {
             var totalSize = files.Sum( file => file.Size );
             progress.Report(new DownloadProgress { StatusKey = StringTable.GetString134(), Args=new object[]{files.Count}});
             var downloadUrl = new Uri( new Uri( info.UpdatesURL ), StringTable.GetString336() ).ToString();
-            await this.downloader.fd( files, downloadUrl, totalSize, progress);
+            await this.downloader.DownloadFilesAsync( files, downloadUrl, totalSize, progress);
             progress.Report(new DownloadProgress { StatusKey = StringTable.GetString138() });
             // Called with no URL, unlike the call above, after all downloads finish.
             this.session.nj();
@@ -50,7 +52,7 @@ namespace App.Launcher {
         }
 
         private async Task LaunchGameAsync( WindowInfo info ) {
-            var exePath = PathResolver.eg( info.GameExecutable );
+            var exePath = PathHelper.ResolveAppPath( info.GameExecutable );
             if( !File.Exists( exePath ) )
                 throw new FileNotFoundException( info.GameExecutable + StringTable.GetString337() );
 
