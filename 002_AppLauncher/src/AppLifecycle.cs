@@ -6,18 +6,22 @@ namespace App.Launcher
 {
     public static class AppLifecycle
     {
-        /// <summary>
-        /// Reads the config, asks the server which theme to show and runs that theme's window.
-        /// </summary>
         [STAThread]
         public static void Main()
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            Application.Run(CreateStartWindow());
+        }
+
+        /// <summary>
+        /// Reads the config, asks the server which theme to show and creates that theme's window.
+        /// </summary>
+        public static Form CreateStartWindow()
+        {
             WindowInfo info = WindowInfoProvider.Current;
             ServerInfo server = ServerProbe.lj(info.WebsiteURL, 2500).GetAwaiter().GetResult();
-            int theme = ThemeHelper.ResolveTheme(info, server);
-            Application.Run(ThemeHelper.CreateThemeForm(theme, server));
+            return ThemeHelper.CreateThemeForm(ThemeHelper.ResolveTheme(info, server), server);
         }
 
         /// <summary>
