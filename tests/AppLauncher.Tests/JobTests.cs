@@ -180,7 +180,7 @@ namespace AppLauncher.Tests
             await ContextMenuHelper.RunWithProgressAsync(new Button(), p => { });
 
             Assert.Equal(HashHelper.gq(Site.Shared.CurrentFile("Data/maps/map1.txt")), HashHelper.gq(damaged));
-            Assert.Contains("GET /updates/files/Data/maps/map1.txt -> 200", Site.Shared.TakeLog());
+            Assert.Contains("GET /updates/files/Data/maps/map1.txt -> 200", Site.Shared.TakeLog("map1.txt"));
             await Task.Delay(500);
             Assert.False(File.Exists(Path.Combine(Folder, "Game", "game-started.txt")));
         }

@@ -93,8 +93,16 @@ namespace AppLauncher.Tests
             File.Delete(Path.Combine(folder, "Game", "game-started.txt"));
         }
 
-        public string TakeLog()
+        /// <summary>
+        /// The server's request lines since the last call, once they hold the awaited text (the server
+        /// writes a line after its answer) or a few seconds have passed.
+        /// </summary>
+        public string TakeLog(string awaited = "")
         {
+            for (int i = 0; i < 30 && !this.log.ToString().Contains(awaited); i++)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
             lock (this.logWriter)
             {
                 string text = this.log.ToString();
