@@ -104,7 +104,7 @@ namespace App.Launcher
                     {
                         outdated.Add(entry);
                     }
-                    progress.Report(new DownloadProgress { CurrentFileDownloaded = 1, CurrentFileSize = 1, TotalBytesDownloaded = i + 1, TotalBytes = fileList.Count });
+                    progress.Report(new DownloadProgress { TotalBytesDownloaded = i + 1, TotalBytes = fileList.Count });
                 }
                 return outdated;
             });
