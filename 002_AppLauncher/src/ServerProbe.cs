@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
+using App.Resources;
 using Newtonsoft.Json;
 using Support;
 
@@ -51,7 +52,7 @@ namespace App.Launcher
         {
             try
             {
-                var site = new Uri(siteUrl.EndsWith("/") ? siteUrl : siteUrl + "/");
+                var site = new Uri(siteUrl.EndsWith(StringTable.GetString4()) ? siteUrl : siteUrl + StringTable.GetString4());
                 using (var cancel = new CancellationTokenSource(timeoutMs))
                 using (var response = await Http2.SharedClient.GetAsync(new Uri(site, relative), cancel.Token))
                 {
