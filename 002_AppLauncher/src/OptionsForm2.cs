@@ -33,7 +33,7 @@ namespace App.Launcher
             _3_Datos();
 
             // Runs after _3_Datos has checked a radio button, which already switched the language
-            // through CheckedChanged; this call then applies the language handed over by pn to the
+            // through CheckedChanged; this call then applies the language handed over by SetLanguage to the
             // whole form.
             SettingsStore.Instance.AddLanguageChangedHandler(_4_AplicarIdioma);
             ContextMenuHelper.CreateRetryButton(OkButton);
@@ -173,7 +173,7 @@ namespace App.Launcher
                 oa = StringTable.GetString144();
             }
 
-            // The chosen language is passed to pn before po runs, so whatever po does with the
+            // The chosen language is passed to SetLanguage before Save runs, so whatever Save does with the
             // settings sees the language picked in this dialog.
             cl.SetLanguage(oa);
             cl.Save();
@@ -527,7 +527,7 @@ namespace App.Launcher
             ResumeLayout(false);
         }
         /// <summary>
-        /// Callback handed to SettingsStore.pn; it relabels this form for the given language.
+        /// Callback handed to SettingsStore.AddLanguageChangedHandler; it relabels this form for the given language.
         /// </summary>
         private void _4_AplicarIdioma(string a_Idioma)
         {

@@ -3,10 +3,13 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using App.Launcher;
 using App.Resources;
+using Microsoft.Web.WebView2.WinForms;
 using Newtonsoft.Json.Linq;
 using Support;
 using Xunit;
@@ -180,9 +183,116 @@ namespace AppLauncher.Tests
             await ContextMenuHelper.RunWithProgressAsync(new Button(), p => { });
 
             Assert.Equal(HashHelper.gq(Site.Shared.CurrentFile("Data/maps/map1.txt")), HashHelper.gq(damaged));
-            Assert.Contains("GET /updates/files/Data/maps/map1.txt -> 200", Site.Shared.TakeLog("map1.txt"));
+            string fetched = "GET /updates/files/Data/maps/map1.txt -> 200";
+            Assert.Contains(fetched, Site.Shared.TakeLog(fetched));
             await Task.Delay(500);
             Assert.False(File.Exists(Path.Combine(Folder, "Game", "game-started.txt")));
+        }
+
+        [Theory]
+        [InlineData(typeof(LauncherForm))]
+        [InlineData(typeof(LauncherForm3))]
+        [InlineData(typeof(LauncherForm4))]
+        public void NewsAreaShowsThePanelWithItsRestartButtonWhereNoWebView2RuntimeExists(Type windowType)
+        {
+            using (Form window = Show(windowType))
+            {
+                WebView2 news = Descendants(window).OfType<WebView2>().Single();
+                Label message = Descendants(window).OfType<Label>().Single(l => l.Text == StringTable.GetString270());
+                Assert.False(news.Visible);
+                Assert.True(message.Visible);
+                Assert.Same(news.Parent, message.Parent.Parent);
+                Assert.Equal(news.Bounds, message.Parent.Bounds);
+                Assert.Contains(message.Parent.Controls.OfType<Button>(), b => b.Text == StringTable.GetString271() && b.Visible);
+            }
+        }
+
+        [Fact]
+        public void ProgressShowsTheStatusInTheSavedLanguageAndFullBarsAtTheEndOfARun()
+        {
+            SettingsStore.Instance.SetLanguage(StringTable.GetString91());
+            SynchronizationContext before = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new MessageLoopContext());
+            try
+            {
+                using (var window = (LauncherForm)Show(typeof(LauncherForm)))
+                using (var main = (MainForm)Show(typeof(MainForm)))
+                {
+                    Repair(Find<Button>(window, StringTable.GetString224()));
+                    Assert.Equal(OptionCatalog.Languages[StringTable.GetString91()][StringTable.GetString142()], Find<Label>(window, StringTable.GetString221()).Text);
+                    Assert.Equal(new[] { 670, 670 }, new[] { StringTable.GetString223(), StringTable.GetString220() }.Select(bar => Find<PictureBox>(window, bar).Width));
+                    Assert.All(new[] { StringTable.GetString219(), StringTable.GetString217() }, percent => Assert.Equal(string.Format(StringTable.GetString208(), 100), Find<Label>(window, percent).Text));
+
+                    Repair(main.Button1);
+                    Assert.Equal(100, Find<SegmentedProgressBar>(main, StringTable.GetString220()).Value);
+                }
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(before);
+            }
+        }
+
+        [Theory]
+        [InlineData(typeof(MainForm), "Button3")]
+        [InlineData(typeof(LauncherForm4), "ExitButton")]
+        [InlineData(typeof(LauncherForm3), "ExitButton")]
+        [InlineData(typeof(LauncherForm2), "ExitButton")]
+        [InlineData(typeof(LauncherForm), "closePictureBox")]
+        public void ExitClosesTheWindow(Type windowType, string exitField)
+        {
+            using (Form window = Show(windowType))
+            {
+                var exit = (Control)windowType.GetField(exitField, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window);
+                typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(exit, new object[] { EventArgs.Empty });
+                Assert.False(window.Visible);
+            }
+        }
+
+        /// <summary>
+        /// Clears the launcher's folder, runs the repair from the play button's menu item as the
+        /// window attached it, and pumps the window's messages until every game file has come.
+        /// </summary>
+        private static void Repair(Control play)
+        {
+            Pump(() => play.ContextMenuStrip != null);
+            Site.Shared.ClearLauncherFolder();
+            play.ContextMenuStrip.Items[0].PerformClick();
+            Pump(() => play.Enabled);
+            Site.Shared.TakeLog(Site.Shared.GameFiles().Select(path => "GET /updates/files/" + path + " -> 200").ToArray());
+        }
+
+        private static void Pump(Func<bool> done)
+        {
+            for (int i = 0; i < 500 && !done(); i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+        }
+
+        /// <summary>
+        /// Hands awaited continuations and progress reports to this thread's message queue, as the
+        /// program's message loop does (Mono's own context posts to the thread that first used it).
+        /// </summary>
+        private sealed class MessageLoopContext : SynchronizationContext
+        {
+            private readonly Control invoker = new Control();
+
+            public MessageLoopContext()
+            {
+                this.invoker.CreateControl();
+            }
+
+            public override void Post(SendOrPostCallback callback, object state)
+            {
+                this.invoker.BeginInvoke(callback, state);
+            }
+        }
+
+        private static IEnumerable<Control> Descendants(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
         }
 
         internal static Form Show(Type type)

@@ -77,8 +77,9 @@ namespace AppLauncher.Tests
 
             Assert.Equal(HashHelper.gq(Site.Shared.CurrentFile("Data/items.txt")), HashHelper.gq(items));
             Assert.Equal(HashHelper.gq(Site.Shared.CurrentFile("Data/maps/map1.txt")), HashHelper.gq(map));
-            string log = Site.Shared.TakeLog(".delta -> 200");
-            Assert.Contains("GET /updates/files/Data/maps/map1.txt Range=bytes=100- -> 206", log);
+            string resumed = "GET /updates/files/Data/maps/map1.txt Range=bytes=100- -> 206";
+            string log = Site.Shared.TakeLog(resumed, ".delta -> 200");
+            Assert.Contains(resumed, log);
             Assert.Contains(".delta -> 200", log);
             Assert.DoesNotContain("GET /updates/files/Data/items.txt ", log);
         }
@@ -115,10 +116,10 @@ namespace AppLauncher.Tests
 
             await Assert.ThrowsAsync<IOException>(() => new FileDownloader().DownloadFilesAsync(new List<FileEntry> { entry }, FilesUrl, entry.Size, NoProgress));
 
-            await Task.Delay(300);
             Assert.False(File.Exists(PathHelper.ResolveAppPath("readme.txt") + Messages.yp()));
             Assert.False(File.Exists(PathHelper.ResolveAppPath("readme.txt")));
-            Assert.Equal(3, Site.Shared.TakeLog().Split(new[] { "GET /updates/files/readme.txt -> 200" }, StringSplitOptions.None).Length - 1);
+            string fetched = "GET /updates/files/readme.txt -> 200";
+            Assert.Equal(3, Site.Count(Site.Shared.TakeLog(fetched, fetched, fetched), fetched));
         }
 
         [Fact]
@@ -138,9 +139,9 @@ namespace AppLauncher.Tests
             await new FileDownloader().DownloadFilesAsync(new List<FileEntry> { entry }, FilesUrl, entry.Size, NoProgress);
 
             Assert.Equal(entry.Hash, HashHelper.gq(map));
-            string log = Site.Shared.TakeLog("GET /updates/files/Data/maps/map1.txt -> 200");
-            Assert.Contains("GET /updates/files/readme.txt -> 200", log);
-            Assert.Contains("GET /updates/files/Data/maps/map1.txt -> 200", log);
+            string[] fetched = { "GET /updates/files/readme.txt -> 200", "GET /updates/files/Data/maps/map1.txt -> 200" };
+            string log = Site.Shared.TakeLog(fetched);
+            Assert.All(fetched, line => Assert.Contains(line, log));
         }
 
         [Fact]

@@ -94,12 +94,12 @@ namespace AppLauncher.Tests
         }
 
         /// <summary>
-        /// The server's request lines since the last call, once they hold the awaited text (the server
-        /// writes a line after its answer) or a few seconds have passed.
+        /// The server's request lines since the last call, once they hold each awaited text as often
+        /// as it is listed (the server writes a line after its answer) or ten seconds have passed.
         /// </summary>
-        public string TakeLog(string awaited = "")
+        public string TakeLog(params string[] awaited)
         {
-            for (int i = 0; i < 30 && !this.log.ToString().Contains(awaited); i++)
+            for (int i = 0; i < 100 && !this.Holds(awaited); i++)
             {
                 System.Threading.Thread.Sleep(100);
             }
@@ -108,6 +108,20 @@ namespace AppLauncher.Tests
                 string text = this.log.ToString();
                 this.log.GetStringBuilder().Clear();
                 return text;
+            }
+        }
+
+        public static int Count(string text, string line)
+        {
+            return text.Split(new[] { line }, StringSplitOptions.None).Length - 1;
+        }
+
+        private bool Holds(string[] awaited)
+        {
+            lock (this.logWriter)
+            {
+                string text = this.log.ToString();
+                return awaited.GroupBy(a => a).All(g => Count(text, g.Key) >= g.Count());
             }
         }
 
