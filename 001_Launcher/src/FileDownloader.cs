@@ -92,6 +92,9 @@ namespace Launcher
             }
 
             const int maxRetries = 3;
+            // Bytes of this file that this run has added to the overall total; a retry that starts
+            // the file again from byte zero takes them back out.
+            long countedBytes = 0;
             for (int attempt = 0; attempt < maxRetries; attempt++)
             {
                 try
@@ -124,13 +127,16 @@ namespace Launcher
                     using (HttpResponseMessage response = await Http2.SharedClient.SendAsync(req, HttpCompletionOption.ResponseHeadersRead))
                     {
                         // A 200 reply to a ranged request means the server sent the whole file, so
-                        // the partial file is dropped and writing starts again from byte zero.
+                        // the partial file is dropped, its bytes come off the overall total and
+                        // writing starts again from byte zero.
                         bool isResuming = existingBytes > 0 && response.StatusCode == HttpStatusCode.PartialContent;
                         if (!isResuming)
                         {
                             response.EnsureSuccessStatusCode();
                             existingBytes = 0;
                             SafeDeleteFile(tempPath);
+                            Interlocked.Add(ref _totalBytesDownloaded, -countedBytes);
+                            countedBytes = 0;
                         }
                         else if (attempt == 0)
                         {
@@ -138,6 +144,7 @@ namespace Launcher
                             // progress once. Later attempts resume from bytes this run already
                             // counted in the read loop.
                             Interlocked.Add(ref _totalBytesDownloaded, existingBytes);
+                            countedBytes = existingBytes;
                         }
 
                         using (Stream responseStream = await response.Content.ReadAsStreamAsync())
@@ -151,6 +158,7 @@ namespace Launcher
                             {
                                 await fileStream.WriteAsync(buffer, 0, bytesRead);
                                 currentFileDownloaded += bytesRead;
+                                countedBytes += bytesRead;
                                 long currentCumulativeBytes = Interlocked.Add(ref _currentTotalBytesDownloaded, bytesRead);
                                 long currentTotalBytes = Interlocked.Add(ref _totalBytesDownloaded, bytesRead);
 

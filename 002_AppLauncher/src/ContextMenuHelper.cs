@@ -23,8 +23,9 @@ namespace App.Launcher
 			};
 			contextMenuStrip.Items.Add(toolStripMenuItem);
 			control.ContextMenuStrip = contextMenuStrip;
-			// Registers a callback that retranslates the menu item when the language changes.
-			SettingsStore.Instance.AddLanguageChangedHandler(delegate (string l)
+			// Registers a callback that retranslates the menu item when the language changes, and
+			// removes it when the control is disposed.
+			Action<string> handler = delegate (string l)
 			{
 				try
 				{
@@ -33,7 +34,9 @@ namespace App.Launcher
 				catch
 				{
 				}
-			});
+			};
+			SettingsStore.Instance.AddLanguageChangedHandler(handler);
+			control.Disposed += delegate { SettingsStore.Instance.RemoveLanguageChangedHandler(handler); };
 		}
 
 		public static System.Windows.Forms.Button CreateRetryButton(System.Windows.Forms.Control control)
@@ -89,7 +92,7 @@ namespace App.Launcher
 			}
 			container.Controls.Add(button);
 			button.BringToFront();
-			SettingsStore.Instance.AddLanguageChangedHandler(delegate (string l)
+			Action<string> handler = delegate (string l)
 			{
 				try
 				{
@@ -98,7 +101,9 @@ namespace App.Launcher
 				catch
 				{
 				}
-			});
+			};
+			SettingsStore.Instance.AddLanguageChangedHandler(handler);
+			button.Disposed += delegate { SettingsStore.Instance.RemoveLanguageChangedHandler(handler); };
 			return button;
 		}
 

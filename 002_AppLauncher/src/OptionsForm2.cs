@@ -210,11 +210,16 @@ namespace App.Launcher
         #region Disposable
 
         /// <summary>
-        /// Disposes the designer container only when disposing explicitly. The field is never
-        /// assigned here, so the null check is what keeps this from throwing.
+        /// Removes the language callback and disposes the designer container only when disposing
+        /// explicitly. The field is never assigned here, so the null check is what keeps this from
+        /// throwing.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                SettingsStore.Instance.RemoveLanguageChangedHandler(_4_AplicarIdioma);
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();

@@ -122,6 +122,9 @@ namespace App.Launcher {
         }
 
         protected override void Dispose(bool disposing) {
+            if (disposing) {
+                SettingsStore.Instance.RemoveLanguageChangedHandler(new System.Action<string>(OnLanguageChanged));
+            }
             if (disposing && components != null) {
                 components.Dispose();
             }

@@ -182,6 +182,10 @@ namespace App.Launcher
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                SettingsStore.Instance.RemoveLanguageChangedHandler(OnLanguageChanged);
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();

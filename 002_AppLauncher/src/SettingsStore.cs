@@ -50,6 +50,11 @@ namespace App.Launcher
             this.languageChangedHandlers.Add(handler);
         }
 
+        public void RemoveLanguageChangedHandler(Action<string> handler)
+        {
+            this.languageChangedHandlers.Remove(handler);
+        }
+
         public void SetLanguage(string language)
         {
             this.Current.Language = language;

@@ -101,6 +101,16 @@ namespace AppLauncher.Tests
             Assert.False((bool)saved["Music"]);
             Assert.Equal(7, (int)saved["Volume"]);
             Assert.Equal(StringTable.GetString144(), (string)saved["Language"]);
+
+            // A closed dialog is not kept alive by the settings store.
+            WeakReference closed = ShowAndDispose(dialogType);
+            for (int i = 0; i < 3; i++)
+            {
+                Application.DoEvents();
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+            }
+            Assert.False(closed.IsAlive);
         }
 
         [Fact]
@@ -301,6 +311,15 @@ namespace AppLauncher.Tests
             form.Show();
             Application.DoEvents();
             return form;
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static WeakReference ShowAndDispose(Type type)
+        {
+            using (Form form = Show(type))
+            {
+                return new WeakReference(form);
+            }
         }
 
         internal static T Find<T>(Control parent, string name) where T : Control
