@@ -4,7 +4,7 @@ set -euo pipefail
 cd "$(dirname "$0")"
 dotnet build stubs/GameClient -v q -nologo
 dotnet build stubs/StandInServer -v q -nologo
-dotnet build 002_AppLauncher -v q -nologo
+dotnet build AppLauncher -v q -nologo
 mkdir -p stubs/site/updates/current/Game
 cp stubs/GameClient/bin/Debug/net48/GameClient.exe stubs/site/updates/current/Game/
 mono stubs/StandInServer/bin/Debug/net48/StandInServer.exe --root stubs/site --port 8480 &
@@ -12,7 +12,7 @@ server=$!
 trap 'kill $server' EXIT
 sleep 2
 if [ -n "${DISPLAY:-}" ]; then
-    mono 002_AppLauncher/bin/Debug/net48/AppLauncher.exe
+    mono AppLauncher/bin/Debug/net48/AppLauncher.exe
 else
-    xvfb-run -a mono 002_AppLauncher/bin/Debug/net48/AppLauncher.exe
+    xvfb-run -a mono AppLauncher/bin/Debug/net48/AppLauncher.exe
 fi
