@@ -9,9 +9,9 @@ using Support;
 
 namespace App.Launcher {
     public class UpdateManager {
-        private readonly az session = new az();
-        private readonly z manifestLoader = new z();
-        private readonly t fileChecker = new t();
+        private readonly UpdateSession session = new UpdateSession();
+        private readonly ManifestLoader manifestLoader = new ManifestLoader();
+        private readonly FileChecker fileChecker = new FileChecker();
         private readonly FileDownloader downloader = new FileDownloader();
 
         /// <summary>
@@ -22,16 +22,16 @@ namespace App.Launcher {
         public async Task ApplyUpdatesAsync( IProgress<DownloadProgress> progress, bool launchGame = true ) {
             var info = WindowInfoProvider.Current;
             progress.Report(new DownloadProgress { StatusKey = StringTable.GetString126() });
-            await this.session.nj( info.UpdatesURL );
+            await this.session.OpenAsync( info.UpdatesURL );
             progress.Report(new DownloadProgress { StatusKey = StringTable.GetString128() });
             // The base URL resolves relative names by Uri rules, so without a trailing slash on
             // UpdatesURL its last path segment is replaced, not extended.
             var manifestUrl = new Uri( new Uri( info.UpdatesURL ), info.UpdateFilename ).ToString();
             // The key is passed with the manifest URL so the loader can check the list's signature
             // before any file is trusted.
-            var manifest = await this.manifestLoader.iv( manifestUrl, info.CustomerUpdateKeyXml );
+            var manifest = await this.manifestLoader.LoadAsync( manifestUrl, info.CustomerUpdateKeyXml );
             progress.Report(new DownloadProgress { StatusKey = StringTable.GetString130() });
-            var files = await this.fileChecker.hw( manifest.FileList, progress, launchGame );
+            var files = await this.fileChecker.FindOutdatedAsync( manifest.FileList, progress, launchGame );
             // Sum is zero when no file needs downloading, so the downloader can receive a total
             // size of zero.
             var totalSize = files.Sum( file => file.Size );
@@ -40,7 +40,7 @@ namespace App.Launcher {
             await this.downloader.DownloadFilesAsync( files, downloadUrl, totalSize, progress);
             progress.Report(new DownloadProgress { StatusKey = StringTable.GetString138() });
             // Called with no URL, unlike the call above, after all downloads finish.
-            this.session.nj();
+            this.session.Close();
             if( launchGame ) {
                 // A short pause, presumably so the final status stays visible before the game
                 // starts.

@@ -14,13 +14,13 @@ namespace App.Launcher
     /// The update session: opening it lets the update host take the downloader's simultaneous
     /// connections (a .NET Framework client allows two per host); closing it restores the limit.
     /// </summary>
-    public class az
+    public class UpdateSession
     {
         private const int SimultaneousDownloads = 4;
         private ServicePoint servicePoint;
         private int previousLimit;
 
-        public Task nj(string updatesUrl)
+        public Task OpenAsync(string updatesUrl)
         {
             this.servicePoint = ServicePointManager.FindServicePoint(new Uri(updatesUrl));
             this.previousLimit = this.servicePoint.ConnectionLimit;
@@ -28,7 +28,7 @@ namespace App.Launcher
             return Task.FromResult(0);
         }
 
-        public void nj()
+        public void Close()
         {
             if (this.servicePoint != null)
             {
@@ -50,9 +50,9 @@ namespace App.Launcher
     /// Downloads the file list and its detached signature (the list's URL with ".sig" added: base64
     /// RSA SHA-256 over the list's bytes) and refuses a list whose signature does not verify.
     /// </summary>
-    public class z
+    public class ManifestLoader
     {
-        public async Task<UpdateManifest> iv(string manifestUrl, string keyXml)
+        public async Task<UpdateManifest> LoadAsync(string manifestUrl, string keyXml)
         {
             byte[] list = await Http2.SharedClient.GetByteArrayAsync(manifestUrl);
             string signature = await Http2.SharedClient.GetStringAsync(manifestUrl + ".sig");
@@ -86,9 +86,9 @@ namespace App.Launcher
     /// Finds the files that must be downloaded: missing or of another size for Play, and also those
     /// whose hash differs for Repair.
     /// </summary>
-    public class t
+    public class FileChecker
     {
-        public Task<List<FileEntry>> hw(List<FileEntry> fileList, IProgress<DownloadProgress> progress, bool launchGame)
+        public Task<List<FileEntry>> FindOutdatedAsync(List<FileEntry> fileList, IProgress<DownloadProgress> progress, bool launchGame)
         {
             return Task.Run(() =>
             {

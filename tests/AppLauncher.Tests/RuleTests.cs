@@ -70,7 +70,7 @@ namespace AppLauncher.Tests
             File.Copy(Path.Combine(Site.Shared.Root, "updates", "previous", "1", "Data", "items.txt"), items, true);
             byte[] mapBytes = File.ReadAllBytes(Site.Shared.CurrentFile("Data/maps/map1.txt"));
             File.WriteAllBytes(map + Messages.yp(), new ArraySegment<byte>(mapBytes, 0, 100).ToArray());
-            UpdateManifest manifest = await new z().iv(WindowInfoProvider.Current.UpdatesURL + WindowInfoProvider.Current.UpdateFilename, WindowInfoProvider.Current.CustomerUpdateKeyXml);
+            UpdateManifest manifest = await new ManifestLoader().LoadAsync(WindowInfoProvider.Current.UpdatesURL + WindowInfoProvider.Current.UpdateFilename, WindowInfoProvider.Current.CustomerUpdateKeyXml);
             List<FileEntry> entries = manifest.FileList.FindAll(e => e.Path.StartsWith("Data/"));
 
             await new FileDownloader().DownloadFilesAsync(entries, FilesUrl, 0, NoProgress);
@@ -171,8 +171,8 @@ namespace AppLauncher.Tests
                 new FileEntry { Path = "Data/missing.txt", Size = 1, Hash = new string('0', 64) },
             };
 
-            List<FileEntry> quick = await new t().hw(entries, NoProgress, true);
-            List<FileEntry> full = await new t().hw(entries, NoProgress, false);
+            List<FileEntry> quick = await new FileChecker().FindOutdatedAsync(entries, NoProgress, true);
+            List<FileEntry> full = await new FileChecker().FindOutdatedAsync(entries, NoProgress, false);
 
             Assert.Equal(new[] { "Data/missing.txt" }, quick.ConvertAll(e => e.Path));
             Assert.Equal(new[] { "readme.txt", "Data/missing.txt" }, full.ConvertAll(e => e.Path));
