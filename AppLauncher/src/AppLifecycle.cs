@@ -20,14 +20,14 @@ namespace App.Launcher
         public static Form CreateStartWindow()
         {
             WindowInfo info = WindowInfoProvider.Current;
-            ServerInfo server = ServerProbe.lj(info.WebsiteURL, 2500).GetAwaiter().GetResult();
+            ServerInfo server = ServerProbe.GetStatusAsync(info.WebsiteURL, 2500).GetAwaiter().GetResult();
             return ThemeHelper.CreateThemeForm(ThemeHelper.ResolveTheme(info, server), server);
         }
 
         /// <summary>
         /// Starts a new launcher; unless keepRunning, this one then exits.
         /// </summary>
-        public static void ek(bool keepRunning)
+        public static void Restart(bool keepRunning)
         {
             Process.Start(new ProcessStartInfo(Application.ExecutablePath) { UseShellExecute = false, WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory });
             if (!keepRunning)

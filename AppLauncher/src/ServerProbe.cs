@@ -38,12 +38,12 @@ namespace App.Launcher
     /// </summary>
     public static class ServerProbe
     {
-        public static Task<ServerInfo> lj(string siteUrl, int timeoutMs = 5000)
+        public static Task<ServerInfo> GetStatusAsync(string siteUrl, int timeoutMs = 5000)
         {
             return GetAsync<ServerInfo>(siteUrl, "api/status", timeoutMs);
         }
 
-        public static Task<ServerEvent> lk(string siteUrl, int timeoutMs)
+        public static Task<ServerEvent> GetEventAsync(string siteUrl, int timeoutMs)
         {
             return GetAsync<ServerEvent>(siteUrl, "api/event", timeoutMs);
         }
@@ -54,7 +54,7 @@ namespace App.Launcher
             {
                 var site = new Uri(siteUrl.EndsWith(StringTable.GetString4()) ? siteUrl : siteUrl + StringTable.GetString4());
                 using (var cancel = new CancellationTokenSource(timeoutMs))
-                using (var response = await Http2.SharedClient.GetAsync(new Uri(site, relative), cancel.Token))
+                using (var response = await HttpClientProvider.SharedClient.GetAsync(new Uri(site, relative), cancel.Token))
                 {
                     response.EnsureSuccessStatusCode();
                     return JsonConvert.DeserializeObject<T>(await response.Content.ReadAsStringAsync());

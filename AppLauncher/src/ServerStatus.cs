@@ -15,7 +15,7 @@ namespace App.Launcher {
                 return;
             // A short timeout keeps the label from waiting on a slow server; if there is no reply,
             // the label keeps its current text and color.
-            var server = await ServerProbe.lj( WindowInfoProvider.Current.WebsiteURL, 2500 );
+            var server = await ServerProbe.GetStatusAsync( WindowInfoProvider.Current.WebsiteURL, 2500 );
             if( server == null )
                 return;
             // Unknown notice types reuse the label's current color.
@@ -40,7 +40,7 @@ namespace App.Launcher {
                     var online = ( server.Online > 0 ? StringTable.GetString344() + server.Online.ToString() + ( server.Online == 1 ? StringTable.GetString346() : StringTable.GetString345() ) : StringTable.GetString343() );
                     // The event lookup runs only when the server is up. Its failure or empty name
                     // leaves only the online text.
-                    var serverEvent = await ServerProbe.lk( WindowInfoProvider.Current.WebsiteURL, 2000 );
+                    var serverEvent = await ServerProbe.GetEventAsync( WindowInfoProvider.Current.WebsiteURL, 2000 );
                     if( serverEvent != null && !String.IsNullOrWhiteSpace( serverEvent.Name ) )
                         online += StringTable.GetString347() + serverEvent.Name + StringTable.GetString348() + FormatTimeLeft( serverEvent.TimeLeft );
                     text = online;

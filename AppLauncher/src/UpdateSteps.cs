@@ -54,8 +54,8 @@ namespace App.Launcher
     {
         public async Task<UpdateManifest> LoadAsync(string manifestUrl, string keyXml)
         {
-            byte[] list = await Http2.SharedClient.GetByteArrayAsync(manifestUrl);
-            string signature = await Http2.SharedClient.GetStringAsync(manifestUrl + ".sig");
+            byte[] list = await HttpClientProvider.SharedClient.GetByteArrayAsync(manifestUrl);
+            string signature = await HttpClientProvider.SharedClient.GetStringAsync(manifestUrl + ".sig");
             bool valid;
             using (var rsa = new RSACryptoServiceProvider())
             {
@@ -99,7 +99,7 @@ namespace App.Launcher
                     string path = PathHelper.ResolveAppPath(entry.Path);
                     bool current = launchGame
                         ? File.Exists(path) && new FileInfo(path).Length == entry.Size
-                        : HashHelper.gq(entry, path);
+                        : HashHelper.IsCurrent(entry, path);
                     if (!current)
                     {
                         outdated.Add(entry);

@@ -269,7 +269,7 @@ namespace App.Launcher
 
         private static void OnRetryClicked()
         {
-            AppLifecycle.ek(false);
+            AppLifecycle.Restart(false);
         }
     }
 }

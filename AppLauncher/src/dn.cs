@@ -6,7 +6,7 @@ using App.Resources;
 namespace App.Launcher {
     internal static class MaintenanceChecker {
         public static async System.Threading.Tasks.Task<bool> CheckMaintenanceAsync( Label statusLabel ) {
-            var server = await ServerProbe.lj( WindowInfoProvider.Current.WebsiteURL );
+            var server = await ServerProbe.GetStatusAsync( WindowInfoProvider.Current.WebsiteURL );
             if( server == null || !server.Maintenance )
                 return false;
             // Blank titles or messages from the server fall back to built-in text, and the same

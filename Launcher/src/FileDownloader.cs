@@ -67,7 +67,7 @@ namespace Launcher
             {
                 try
                 {
-                    string localHash = HashHelper.gq(localPath);
+                    string localHash = HashHelper.ComputeSha256(localPath);
                     FileDelta matchingDelta = null;
 
                     foreach (var delta in file.Deltas)
@@ -124,7 +124,7 @@ namespace Launcher
                         req.Headers.Range = new RangeHeaderValue(existingBytes, null);
                     }
 
-                    using (HttpResponseMessage response = await Http2.SharedClient.SendAsync(req, HttpCompletionOption.ResponseHeadersRead))
+                    using (HttpResponseMessage response = await HttpClientProvider.SharedClient.SendAsync(req, HttpCompletionOption.ResponseHeadersRead))
                     {
                         // A 200 reply to a ranged request means the server sent the whole file, so
                         // the partial file is dropped, its bytes come off the overall total and
@@ -189,7 +189,7 @@ namespace Launcher
 
                     // The hash check happens before the old file is touched, so a corrupt download
                     // never replaces a working file.
-                    if (!HashHelper.gq(file, tempPath))
+                    if (!HashHelper.IsCurrent(file, tempPath))
                     {
                         SafeDeleteFile(tempPath);
                         throw new IOException(Messages.yq() + file.Path);
@@ -231,7 +231,7 @@ namespace Launcher
             try
             {
                 string downloadUrl = CombineRemoteUrl(baseUrl, delta.Path);
-                using (HttpResponseMessage response = await Http2.SharedClient.GetAsync(downloadUrl, HttpCompletionOption.ResponseHeadersRead))
+                using (HttpResponseMessage response = await HttpClientProvider.SharedClient.GetAsync(downloadUrl, HttpCompletionOption.ResponseHeadersRead))
                 {
                     response.EnsureSuccessStatusCode();
                     using (Stream responseStream = await response.Content.ReadAsStreamAsync())
@@ -268,7 +268,7 @@ namespace Launcher
                     throw new IOException(Messages.ys() + delta.Path);
                 }
 
-                if (!string.IsNullOrEmpty(delta.Hash) && !HashHelper.gq(tempPath).Equals(delta.Hash, StringComparison.OrdinalIgnoreCase))
+                if (!string.IsNullOrEmpty(delta.Hash) && !HashHelper.ComputeSha256(tempPath).Equals(delta.Hash, StringComparison.OrdinalIgnoreCase))
                 {
                     throw new IOException(Messages.yt() + delta.Path);
                 }
@@ -278,7 +278,7 @@ namespace Launcher
                 // hash before it replaces the original.
                 DeltaCodec.ApplyPatchFile(localPath, tempPath, outPath);
 
-                if (!HashHelper.gq(fileToUpdate, outPath))
+                if (!HashHelper.IsCurrent(fileToUpdate, outPath))
                 {
                     throw new IOException(Messages.yu() + fileToUpdate.Path);
                 }

@@ -160,7 +160,7 @@ namespace AppLauncher.Tests
 
             foreach (string path in Site.Shared.GameFiles())
             {
-                Assert.Equal(HashHelper.gq(Site.Shared.CurrentFile(path)), HashHelper.gq(PathHelper.ResolveAppPath(path)));
+                Assert.Equal(HashHelper.ComputeSha256(Site.Shared.CurrentFile(path)), HashHelper.ComputeSha256(PathHelper.ResolveAppPath(path)));
             }
             string started = Path.Combine(Folder, "Game", "game-started.txt");
             for (int i = 0; i < 100 && !File.Exists(started); i++)
@@ -192,7 +192,7 @@ namespace AppLauncher.Tests
 
             await ContextMenuHelper.RunWithProgressAsync(new Button(), p => { });
 
-            Assert.Equal(HashHelper.gq(Site.Shared.CurrentFile("Data/maps/map1.txt")), HashHelper.gq(damaged));
+            Assert.Equal(HashHelper.ComputeSha256(Site.Shared.CurrentFile("Data/maps/map1.txt")), HashHelper.ComputeSha256(damaged));
             string fetched = "GET /updates/files/Data/maps/map1.txt -> 200";
             Assert.Contains(fetched, Site.Shared.TakeLog(fetched));
             await Task.Delay(500);

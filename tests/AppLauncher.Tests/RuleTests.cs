@@ -75,8 +75,8 @@ namespace AppLauncher.Tests
 
             await new FileDownloader().DownloadFilesAsync(entries, FilesUrl, 0, NoProgress);
 
-            Assert.Equal(HashHelper.gq(Site.Shared.CurrentFile("Data/items.txt")), HashHelper.gq(items));
-            Assert.Equal(HashHelper.gq(Site.Shared.CurrentFile("Data/maps/map1.txt")), HashHelper.gq(map));
+            Assert.Equal(HashHelper.ComputeSha256(Site.Shared.CurrentFile("Data/items.txt")), HashHelper.ComputeSha256(items));
+            Assert.Equal(HashHelper.ComputeSha256(Site.Shared.CurrentFile("Data/maps/map1.txt")), HashHelper.ComputeSha256(map));
             string resumed = "GET /updates/files/Data/maps/map1.txt Range=bytes=100- -> 206";
             string log = Site.Shared.TakeLog(resumed, ".delta -> 200");
             Assert.Contains(resumed, log);
@@ -132,13 +132,13 @@ namespace AppLauncher.Tests
             {
                 Path = "Data/maps/map1.txt",
                 Size = new FileInfo(Site.Shared.CurrentFile("Data/maps/map1.txt")).Length,
-                Hash = HashHelper.gq(Site.Shared.CurrentFile("Data/maps/map1.txt")),
-                Deltas = new List<FileDelta> { new FileDelta { FromHash = HashHelper.gq(map), Path = "readme.txt" } },
+                Hash = HashHelper.ComputeSha256(Site.Shared.CurrentFile("Data/maps/map1.txt")),
+                Deltas = new List<FileDelta> { new FileDelta { FromHash = HashHelper.ComputeSha256(map), Path = "readme.txt" } },
             };
 
             await new FileDownloader().DownloadFilesAsync(new List<FileEntry> { entry }, FilesUrl, entry.Size, NoProgress);
 
-            Assert.Equal(entry.Hash, HashHelper.gq(map));
+            Assert.Equal(entry.Hash, HashHelper.ComputeSha256(map));
             string[] fetched = { "GET /updates/files/readme.txt -> 200", "GET /updates/files/Data/maps/map1.txt -> 200" };
             string log = Site.Shared.TakeLog(fetched);
             Assert.All(fetched, line => Assert.Contains(line, log));
@@ -167,7 +167,7 @@ namespace AppLauncher.Tests
             File.WriteAllBytes(readme, bytes);
             var entries = new List<FileEntry>
             {
-                new FileEntry { Path = "readme.txt", Size = bytes.Length, Hash = HashHelper.gq(Site.Shared.CurrentFile("readme.txt")) },
+                new FileEntry { Path = "readme.txt", Size = bytes.Length, Hash = HashHelper.ComputeSha256(Site.Shared.CurrentFile("readme.txt")) },
                 new FileEntry { Path = "Data/missing.txt", Size = 1, Hash = new string('0', 64) },
             };
 

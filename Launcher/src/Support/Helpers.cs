@@ -22,7 +22,7 @@ namespace Support
         /// <summary>
         /// The file's SHA-256 as lower-case hex.
         /// </summary>
-        public static string gq(string path)
+        public static string ComputeSha256(string path)
         {
             using (var sha = SHA256.Create())
             using (var stream = File.OpenRead(path))
@@ -34,15 +34,15 @@ namespace Support
         /// <summary>
         /// True when the file exists with the entry's size and hash.
         /// </summary>
-        public static bool gq(FileEntry entry, string path)
+        public static bool IsCurrent(FileEntry entry, string path)
         {
             return File.Exists(path)
                 && new FileInfo(path).Length == entry.Size
-                && string.Equals(gq(path), entry.Hash, StringComparison.OrdinalIgnoreCase);
+                && string.Equals(ComputeSha256(path), entry.Hash, StringComparison.OrdinalIgnoreCase);
         }
     }
 
-    public static class Http2
+    public static class HttpClientProvider
     {
         /// <summary>
         /// One client for every request, so connections are reused.
