@@ -16,7 +16,7 @@ namespace App.Launcher
         /// </summary>
         public OptionsForm2()
         {
-            _0_Diseño();
+            InitializeComponent();
         }
 
         #endregion
@@ -26,16 +26,16 @@ namespace App.Launcher
         private void Opciones_Load(object sender, EventArgs e)
         {
             // Button styling comes first, then the resolution binding, then the stored values,
-            // because _3_Datos sets SelectedValue and that needs DataSource, DisplayMember and
+            // because LoadSettings sets SelectedValue and that needs DataSource, DisplayMember and
             // ValueMember already in place.
-            _1_Propiedades();
-            _2_Componentes();
-            _3_Datos();
+            ApplyButtonStyles();
+            BindResolutions();
+            LoadSettings();
 
-            // Runs after _3_Datos has checked a radio button, which already switched the language
+            // Runs after LoadSettings has checked a radio button, which already switched the language
             // through CheckedChanged; this call then applies the language handed over by SetLanguage to the
             // whole form.
-            SettingsStore.Instance.AddLanguageChangedHandler(_4_AplicarIdioma);
+            SettingsStore.Instance.AddLanguageChangedHandler(OnLanguageChanged);
             ContextMenuHelper.CreateRetryButton(OkButton);
         }  
         /// <summary>
@@ -52,13 +52,13 @@ namespace App.Launcher
         /// </summary>
         private void Aceptar_Click(object sender, System.EventArgs e)
         {
-            _5_GuardarConfig();
+            SaveSettings();
             Close();
         }
         #endregion
         #region Propiedades
 
-        private void _1_Propiedades()
+        private void ApplyButtonStyles()
         {
             ButtonStyler.Apply(OkButton, GameResources.Boton_n, GameResources.Boton_n, GameResources.Boton_h, GameResources.Boton_h);
             ButtonStyler.Apply(CancelButton, GameResources.Boton_n, GameResources.Boton_n, GameResources.Boton_h, GameResources.Boton_h);
@@ -67,7 +67,7 @@ namespace App.Launcher
         #endregion
         #region Componentes
 
-        private void _2_Componentes()
+        private void BindResolutions()
         {
             // The catalog is wrapped in a BindingSource because a dictionary cannot serve as a
             // DataSource directly; each row is a KeyValuePair whose Key and Value are reached
@@ -80,48 +80,48 @@ namespace App.Launcher
         #endregion
         #region Datos
 
-        private void _3_Datos()
+        private void LoadSettings()
         {
-            var oc = SettingsStore.Instance.Current;
-            if (oc.Resolution != null)
+            var settings = SettingsStore.Instance.Current;
+            if (settings.Resolution != null)
             {
                 // A stored resolution is applied only when the catalog still holds that key, so a
                 // stale or unknown value leaves the combo on its default entry instead of having
                 // SelectedValue silently fail to match.
-                if (OptionCatalog.Resolutions.ContainsKey(oc.Resolution.Value))
+                if (OptionCatalog.Resolutions.ContainsKey(settings.Resolution.Value))
                 {
-                    ResolutionComboBox.SelectedValue = oc.Resolution;
+                    ResolutionComboBox.SelectedValue = settings.Resolution;
                 }
             }
-            if (oc.WindowMode != null)
+            if (settings.WindowMode != null)
             {
-                WindowModeCheckBox.Checked = oc.WindowMode.Value;
+                WindowModeCheckBox.Checked = settings.WindowMode.Value;
             }
-            if (oc.Sound != null)
+            if (settings.Sound != null)
             {
-                SoundCheckBox.Checked = oc.Sound.Value;
+                SoundCheckBox.Checked = settings.Sound.Value;
             }
-            if (oc.Music != null)
+            if (settings.Music != null)
             {
-                MusicCheckBox.Checked = oc.Music.Value;
+                MusicCheckBox.Checked = settings.Music.Value;
             }
-            if (oc.Volume != null)
+            if (settings.Volume != null)
             {
                 // TrackBar.Value throws ArgumentOutOfRangeException when the stored volume lies
                 // outside Minimum..Maximum, which the designer sets to 0..9, so a saved volume
                 // must stay in that range or the Load handler fails.
-                VolumeTrackBar.Value = oc.Volume.Value;
+                VolumeTrackBar.Value = settings.Volume.Value;
             }
-            if (oc.Account != null)
+            if (settings.Account != null)
             {
-                AccountTextBox.Text = oc.Account;
+                AccountTextBox.Text = settings.Account;
             }
             // The language is accepted only when it is a known catalog key; an unknown or null
             // value leaves every radio button unchecked, and saving then falls back to the first
             // language.
-            if (oc.Language != null && OptionCatalog.Languages.ContainsKey(oc.Language))
+            if (settings.Language != null && OptionCatalog.Languages.ContainsKey(settings.Language))
             {
-                var idioma = oc.Language;
+                var idioma = settings.Language;
                 if (idioma == StringTable.GetString88())
                 {
                     SpanishRadioButton.Checked = true;
@@ -140,43 +140,43 @@ namespace App.Launcher
         #endregion
         #region Guardar
 
-        private void _5_GuardarConfig()
+        private void SaveSettings()
         {
-            var cl = SettingsStore.Instance;
-            var oz = cl.Current;
+            var store = SettingsStore.Instance;
+            var settings = store.Current;
 
             // Leading and trailing spaces are trimmed before saving; the text box caps typed input
             // at 15 characters, so the saved name is at most that long.
-            oz.Account = AccountTextBox.Text.Trim();
+            settings.Account = AccountTextBox.Text.Trim();
             // SelectedItem is cast to the catalog's KeyValuePair<int, string>; the cast only holds
             // while the combo stays bound to that dictionary. If the list is empty SelectedItem is
             // null and unboxing it throws, so saving needs at least one resolution entry.
-            oz.Resolution = ((KeyValuePair<int, string>)ResolutionComboBox.SelectedItem).Key;
-            oz.WindowMode = WindowModeCheckBox.Checked;
-            oz.Sound = SoundCheckBox.Checked;
-            oz.Music = MusicCheckBox.Checked;
-            oz.Volume = VolumeTrackBar.Value;
+            settings.Resolution = ((KeyValuePair<int, string>)ResolutionComboBox.SelectedItem).Key;
+            settings.WindowMode = WindowModeCheckBox.Checked;
+            settings.Sound = SoundCheckBox.Checked;
+            settings.Music = MusicCheckBox.Checked;
+            settings.Volume = VolumeTrackBar.Value;
 
-            // Starts as the first language so that oa is always set even when no radio button is
+            // Starts as the first language so that language is always set even when no radio button is
             // checked; the first branch below only repeats that default.
-            var oa = StringTable.GetString88();
+            var language = StringTable.GetString88();
             if (SpanishRadioButton.Checked)
             {
-                oa = StringTable.GetString88();
+                language = StringTable.GetString88();
             }
             else if (EnglishRadioButton.Checked)
             {
-                oa = StringTable.GetString91();
+                language = StringTable.GetString91();
             }
             else if (ChineseRadioButton.Checked)
             {
-                oa = StringTable.GetString144();
+                language = StringTable.GetString144();
             }
 
             // The chosen language is passed to SetLanguage before Save runs, so whatever Save does with the
             // settings sees the language picked in this dialog.
-            cl.SetLanguage(oa);
-            cl.Save();
+            store.SetLanguage(language);
+            store.Save();
         }
 
         #endregion
@@ -187,22 +187,22 @@ namespace App.Launcher
         /// for the button that loses the check and then for the one that gains it; the last call
         /// wins and leaves the chosen language on screen.
         /// </summary>
-        private void _4_CambioIdioma_ES(object sender, EventArgs e)
+        private void SpanishRadioButton_CheckedChanged(object sender, EventArgs e)
         {
-            var gv = StringTable.GetString88();
-            LanguageSwitcher.Apply(this, gv);
+            var language = StringTable.GetString88();
+            LanguageSwitcher.Apply(this, language);
         }
 
-        private void _4_CambioIdioma_EN(object sender, EventArgs e)
+        private void EnglishRadioButton_CheckedChanged(object sender, EventArgs e)
         {
-            var gv = StringTable.GetString91();
-            LanguageSwitcher.Apply(this, gv);
+            var language = StringTable.GetString91();
+            LanguageSwitcher.Apply(this, language);
         }
 
-        private void _4_CambioIdioma_CH(object sender, EventArgs e)
+        private void ChineseRadioButton_CheckedChanged(object sender, EventArgs e)
         {
-            var gv = StringTable.GetString144();
-            LanguageSwitcher.Apply(this, gv);
+            var language = StringTable.GetString144();
+            LanguageSwitcher.Apply(this, language);
         }
 
         #endregion
@@ -218,7 +218,7 @@ namespace App.Launcher
         {
             if (disposing)
             {
-                SettingsStore.Instance.RemoveLanguageChangedHandler(_4_AplicarIdioma);
+                SettingsStore.Instance.RemoveLanguageChangedHandler(OnLanguageChanged);
             }
             if (disposing && (components != null))
             {
@@ -235,7 +235,7 @@ namespace App.Launcher
         /// Builds every control by hand with layout suspended, then adds the groups to the form and
         /// resumes layout only once all properties are set, so the form is laid out a single time.
         /// </summary>
-        void _0_Diseño()
+        void InitializeComponent()
         {
             var resources = new System.ComponentModel.ComponentResourceManager(typeof(OptionsForm2));
             OkButton = new Button();
@@ -467,7 +467,7 @@ namespace App.Launcher
             ChineseRadioButton.Text = StringTable.GetString199();
             ChineseRadioButton.UseCompatibleTextRendering = true;
             ChineseRadioButton.UseVisualStyleBackColor = true;
-            ChineseRadioButton.CheckedChanged += new EventHandler(_4_CambioIdioma_CH);
+            ChineseRadioButton.CheckedChanged += new EventHandler(ChineseRadioButton_CheckedChanged);
             // 
             // EnglishRadioButton
             //
@@ -482,7 +482,7 @@ namespace App.Launcher
             EnglishRadioButton.Text = StringTable.GetString198();
             EnglishRadioButton.UseCompatibleTextRendering = true;
             EnglishRadioButton.UseVisualStyleBackColor = true;
-            EnglishRadioButton.CheckedChanged += new EventHandler(_4_CambioIdioma_EN);
+            EnglishRadioButton.CheckedChanged += new EventHandler(EnglishRadioButton_CheckedChanged);
             // 
             // SpanishRadioButton
             //
@@ -497,7 +497,7 @@ namespace App.Launcher
             SpanishRadioButton.Text = StringTable.GetString197();
             SpanishRadioButton.UseCompatibleTextRendering = true;
             SpanishRadioButton.UseVisualStyleBackColor = true;
-            SpanishRadioButton.CheckedChanged += new EventHandler(_4_CambioIdioma_ES);
+            SpanishRadioButton.CheckedChanged += new EventHandler(SpanishRadioButton_CheckedChanged);
             // 
             // Opciones
             //
@@ -534,9 +534,9 @@ namespace App.Launcher
         /// <summary>
         /// Callback handed to SettingsStore.AddLanguageChangedHandler; it relabels this form for the given language.
         /// </summary>
-        private void _4_AplicarIdioma(string a_Idioma)
+        private void OnLanguageChanged(string language)
         {
-            LanguageSwitcher.Apply(this, a_Idioma);
+            LanguageSwitcher.Apply(this, language);
         }
 
         #endregion
