@@ -27,8 +27,8 @@ namespace App.Launcher {
             ApplyButtonImages();
             BindResolutions();
             LoadSettings();
-            SettingsStore.Instance.AddLanguageChangedHandler(new System.Action<string>(OnLanguageChanged));
-            ContextMenuHelper.CreateRetryButton((System.Windows.Forms.Control)OkButton);
+            SettingsStore.Instance.AddLanguageChangedHandler(OnLanguageChanged);
+            ContextMenuHelper.CreateRetryButton(OkButton);
         }
 
         private void CancelButton_Click(object sender, System.EventArgs e) {
@@ -41,12 +41,12 @@ namespace App.Launcher {
         }
 
         private void ApplyButtonImages() {
-            ButtonStyler.Apply((System.Windows.Forms.Control)OkButton, (System.Drawing.Image)Resources2.Boton_n, (System.Drawing.Image)Resources2.Boton_n, (System.Drawing.Image)Resources2.Boton_h, (System.Drawing.Image)Resources2.Boton_h);
-            ButtonStyler.Apply((System.Windows.Forms.Control)CancelButton, (System.Drawing.Image)Resources2.Boton_n, (System.Drawing.Image)Resources2.Boton_n, (System.Drawing.Image)Resources2.Boton_h, (System.Drawing.Image)Resources2.Boton_h);
+            ButtonStyler.Apply(OkButton, Resources2.Boton_n, Resources2.Boton_n, Resources2.Boton_h, Resources2.Boton_h);
+            ButtonStyler.Apply(CancelButton, Resources2.Boton_n, Resources2.Boton_n, Resources2.Boton_h, Resources2.Boton_h);
         }
 
         private void BindResolutions() {
-            resolutionComboBox.DataSource = (object)new System.Windows.Forms.BindingSource((object)OptionCatalog.Resolutions, (string)null);
+            resolutionComboBox.DataSource = new System.Windows.Forms.BindingSource(OptionCatalog.Resolutions, null);
             resolutionComboBox.DisplayMember = StringTable.GetString230();
             resolutionComboBox.ValueMember = StringTable.GetString231();
         }
@@ -89,11 +89,11 @@ namespace App.Launcher {
             SettingsStore store = SettingsStore.Instance;
             UserSettings settings = store.Current;
             settings.Account = accountTextBox.Text.Trim();
-            settings.Resolution = new System.Nullable<int>(((System.Collections.Generic.KeyValuePair<int, string>)resolutionComboBox.SelectedItem).Key);
-            settings.WindowMode = new System.Nullable<bool>(windowModeCheckBox.Checked);
-            settings.Sound = new System.Nullable<bool>(soundCheckBox.Checked);
-            settings.Music = new System.Nullable<bool>(musicCheckBox.Checked);
-            settings.Volume = new System.Nullable<int>(volumeTrackBar.Value);
+            settings.Resolution = ((System.Collections.Generic.KeyValuePair<int, string>)resolutionComboBox.SelectedItem).Key;
+            settings.WindowMode = windowModeCheckBox.Checked;
+            settings.Sound = soundCheckBox.Checked;
+            settings.Music = musicCheckBox.Checked;
+            settings.Volume = volumeTrackBar.Value;
             string language = StringTable.GetString88();
             if (firstLanguageRadio.Checked) {
                 language = StringTable.GetString88();
@@ -108,22 +108,22 @@ namespace App.Launcher {
 
         private void FirstLanguageRadio_CheckedChanged(object sender, System.EventArgs e) {
             string language = StringTable.GetString88();
-            LanguageSwitcher.Apply((System.Windows.Forms.Control)this, language);
+            LanguageSwitcher.Apply(this, language);
         }
 
         private void SecondLanguageRadio_CheckedChanged(object sender, System.EventArgs e) {
             string language = StringTable.GetString91();
-            LanguageSwitcher.Apply((System.Windows.Forms.Control)this, language);
+            LanguageSwitcher.Apply(this, language);
         }
 
         private void ThirdLanguageRadio_CheckedChanged(object sender, System.EventArgs e) {
             string language = StringTable.GetString144();
-            LanguageSwitcher.Apply((System.Windows.Forms.Control)this, language);
+            LanguageSwitcher.Apply(this, language);
         }
 
         protected override void Dispose(bool disposing) {
             if (disposing) {
-                SettingsStore.Instance.RemoveLanguageChangedHandler(new System.Action<string>(OnLanguageChanged));
+                SettingsStore.Instance.RemoveLanguageChangedHandler(OnLanguageChanged);
             }
             if (disposing && components != null) {
                 components.Dispose();
@@ -373,7 +373,7 @@ namespace App.Launcher {
         }
 
         private void OnLanguageChanged(string language) {
-            LanguageSwitcher.Apply((System.Windows.Forms.Control)this, language);
+            LanguageSwitcher.Apply(this, language);
         }
     }
 

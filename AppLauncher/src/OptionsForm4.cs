@@ -200,7 +200,7 @@ namespace App.Launcher
         /// </summary>
         private void InitializeComponent()
         {
-            var rescResources = new System.ComponentModel.ComponentResourceManager(typeof(OptionsForm4));
+            var resources = new System.ComponentModel.ComponentResourceManager(typeof(OptionsForm4));
             accountGroupBox = new GroupBox();
             accountLabel = new Label();
             accountTextBox = new TextBox();
@@ -415,7 +415,7 @@ namespace App.Launcher
             // OkButton
             //
             OkButton.BackColor = Color.Transparent;
-            OkButton.BackgroundImage = ((Image)(rescResources.GetObject(StringTable.GetString276())));
+            OkButton.BackgroundImage = ((Image)(resources.GetObject(StringTable.GetString276())));
             OkButton.BackgroundImageLayout = ImageLayout.Stretch;
             OkButton.Cursor = Cursors.Hand;
             OkButton.FlatAppearance.BorderSize = 0;
@@ -437,7 +437,7 @@ namespace App.Launcher
             // CancelButton
             //
             CancelButton.BackColor = Color.Transparent;
-            CancelButton.BackgroundImage = ((Image)(rescResources.GetObject(StringTable.GetString277())));
+            CancelButton.BackgroundImage = ((Image)(resources.GetObject(StringTable.GetString277())));
             CancelButton.BackgroundImageLayout = ImageLayout.Stretch;
             CancelButton.Cursor = Cursors.Hand;
             CancelButton.FlatAppearance.BorderSize = 0;
@@ -459,7 +459,7 @@ namespace App.Launcher
             // OptionsForm4
             //
             AutoScaleMode = AutoScaleMode.None;
-            BackgroundImage = ((Image)(ImageResources.OptionsBackground));
+            BackgroundImage = ImageResources.OptionsBackground;
             BackgroundImageLayout = ImageLayout.Stretch;
             ClientSize = new Size(448, 436);
             Controls.Add(OkButton);
@@ -470,7 +470,7 @@ namespace App.Launcher
             Controls.Add(accountGroupBox);
             Font = new Font(StringTable.GetString275(), 9F);
             FormBorderStyle = FormBorderStyle.None;
-            Icon = (Icon)rescResources.GetObject(StringTable.GetString228());
+            Icon = (Icon)resources.GetObject(StringTable.GetString228());
             Margin = new Padding(4, 3, 4, 3);
             MaximizeBox = false;
             Name = StringTable.GetString168();
