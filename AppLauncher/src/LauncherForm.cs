@@ -34,7 +34,7 @@ namespace App.Launcher
         public static extern bool ReleaseCapture();
 
         [DllImport("user32.dll")]
-        public static extern IntPtr SendMessage(IntPtr p0, int p1, int p2, int p3);
+        public static extern IntPtr SendMessage(IntPtr hWnd, int msg, int wParam, int lParam);
 
         private Color statusColor = Color.LightSteelBlue;
 
@@ -397,7 +397,7 @@ namespace App.Launcher
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(8F, 14F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(12)))), ((int)(((byte)(15)))), ((int)(((byte)(12))))); // Dark background
+            this.BackColor = System.Drawing.Color.FromArgb(12, 15, 12); // Dark background
             this.BackgroundImage = ImageResources.MainBackground;
             this.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
             this.ClientSize = new System.Drawing.Size(1024, 576);
@@ -432,9 +432,9 @@ namespace App.Launcher
             this.ResumeLayout(false);
         }
 
-        private void ApplyLanguage(string translationFile)
+        private void ApplyLanguage(string language)
         {
-            LanguageSwitcher.Apply(this, translationFile);
+            LanguageSwitcher.Apply(this, language);
         }
     }
 }

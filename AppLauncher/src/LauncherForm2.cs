@@ -10,13 +10,13 @@ namespace App.Launcher
 {
     public class LauncherForm2 : Form
     {
-        private WebViewHost _controller;
+        private WebViewHost webViewHost;
 
         private System.ComponentModel.IContainer components;
         private PictureBox btnClose;
         private WebView2 webView;
         private Button btnPlay;
-        public Button RetryButton;
+        public Button OptionsButton;
         private Panel panelProgress;
         private Label lblTotalPercent;
         private Label lblFilePercent;
@@ -52,9 +52,9 @@ namespace App.Launcher
             // Subscribes to later language changes so texts refresh without reopening the form.
             SettingsStore.Instance.AddLanguageChangedHandler(OnLanguageChanged);
 
-            _controller = new WebViewHost(webView);
+            webViewHost = new WebViewHost(webView);
             // Not awaited, so Load finishes before WebView2 setup completes.
-            _controller.InitializeAsync();
+            webViewHost.InitializeAsync();
 
             ServerStatus.RefreshStatusAsync(lblStatus);
             ContextMenuHelper.AttachContextMenu(btnPlay, UpdateProgressFromService);
@@ -65,7 +65,7 @@ namespace App.Launcher
             Application.Exit();
         }
 
-        private async void RetryButton_Click(object sender, EventArgs e)
+        private async void OptionsButton_Click(object sender, EventArgs e)
         {
             DialogResult dialogResult;
             using (var optionsForm = new OptionsForm2())
@@ -93,10 +93,10 @@ namespace App.Launcher
             // Runs from the constructor, before OnLoad applies this font to btnPlay.
             FontFactory.LoadFont(StringTable.GetString273(), GameResources.Usuzi_Font);
 
-            var apiConfig = WindowInfoProvider.Current;
-            if (!string.IsNullOrWhiteSpace(apiConfig.WindowTitle))
+            var launcherConfig = WindowInfoProvider.Current;
+            if (!string.IsNullOrWhiteSpace(launcherConfig.WindowTitle))
             {
-                Text = apiConfig.WindowTitle;
+                Text = launcherConfig.WindowTitle;
             }
 
             // The web view stays hidden here; nothing in this form shows it again.
@@ -106,7 +106,7 @@ namespace App.Launcher
         private void PrepareImages()
         {
             ButtonStyler.Apply(btnPlay, GameResources.Jugar_n, GameResources.Jugar_d, GameResources.Jugar_h, GameResources.Jugar_h);
-            ButtonStyler.Apply(RetryButton, GameResources.Boton_n, GameResources.Boton_n, GameResources.Boton_h, GameResources.Boton_h);
+            ButtonStyler.Apply(OptionsButton, GameResources.Boton_n, GameResources.Boton_n, GameResources.Boton_h, GameResources.Boton_h);
             ButtonStyler.Apply(ExitButton, GameResources.Boton_n, GameResources.Boton_n, GameResources.Boton_h, GameResources.Boton_h);
             ButtonStyler.Apply(btnClose, GameResources.Cerrar_n, GameResources.Cerrar_n, GameResources.Cerrar_h, GameResources.Cerrar_h);
         }
@@ -177,7 +177,7 @@ namespace App.Launcher
             btnClose = new PictureBox();
             webView = new WebView2();
             btnPlay = new Button();
-            RetryButton = new Button();
+            OptionsButton = new Button();
             panelProgress = new Panel();
             lblTotalPercent = new Label();
             lblFilePercent = new Label();
@@ -235,27 +235,27 @@ namespace App.Launcher
             btnPlay.UseVisualStyleBackColor = false;
             btnPlay.Click += BtnPlay_Click;
             //
-            // RetryButton
+            // OptionsButton
             //
-            RetryButton.BackColor = Color.Transparent;
-            RetryButton.BackgroundImage = GameResources.Boton_n;
-            RetryButton.BackgroundImageLayout = ImageLayout.Stretch;
-            RetryButton.Cursor = Cursors.Hand;
-            RetryButton.FlatAppearance.BorderSize = 0;
-            RetryButton.FlatAppearance.MouseDownBackColor = Color.Transparent;
-            RetryButton.FlatAppearance.MouseOverBackColor = Color.Transparent;
-            RetryButton.FlatStyle = FlatStyle.Flat;
-            RetryButton.Font = new Font(StringTable.GetString275(), 9f, FontStyle.Bold);
-            RetryButton.ForeColor = Color.Goldenrod;
-            RetryButton.Location = new Point(518, 515);
-            RetryButton.Name = StringTable.GetString213();
-            RetryButton.Size = new Size(74, 22);
-            RetryButton.TabIndex = 1;
-            RetryButton.Tag = StringTable.GetString96();
-            RetryButton.Text = StringTable.GetString168();
-            RetryButton.TextAlign = ContentAlignment.TopCenter;
-            RetryButton.UseVisualStyleBackColor = false;
-            RetryButton.Click += RetryButton_Click;
+            OptionsButton.BackColor = Color.Transparent;
+            OptionsButton.BackgroundImage = GameResources.Boton_n;
+            OptionsButton.BackgroundImageLayout = ImageLayout.Stretch;
+            OptionsButton.Cursor = Cursors.Hand;
+            OptionsButton.FlatAppearance.BorderSize = 0;
+            OptionsButton.FlatAppearance.MouseDownBackColor = Color.Transparent;
+            OptionsButton.FlatAppearance.MouseOverBackColor = Color.Transparent;
+            OptionsButton.FlatStyle = FlatStyle.Flat;
+            OptionsButton.Font = new Font(StringTable.GetString275(), 9f, FontStyle.Bold);
+            OptionsButton.ForeColor = Color.Goldenrod;
+            OptionsButton.Location = new Point(518, 515);
+            OptionsButton.Name = StringTable.GetString213();
+            OptionsButton.Size = new Size(74, 22);
+            OptionsButton.TabIndex = 1;
+            OptionsButton.Tag = StringTable.GetString96();
+            OptionsButton.Text = StringTable.GetString168();
+            OptionsButton.TextAlign = ContentAlignment.TopCenter;
+            OptionsButton.UseVisualStyleBackColor = false;
+            OptionsButton.Click += OptionsButton_Click;
             //
             // panelProgress
             //
@@ -364,7 +364,7 @@ namespace App.Launcher
             ClientSize = new Size(792, 582);
             Controls.Add(ExitButton);
             Controls.Add(panelProgress);
-            Controls.Add(RetryButton);
+            Controls.Add(OptionsButton);
             Controls.Add(btnPlay);
             Controls.Add(webView);
             Controls.Add(panelTop);

@@ -17,7 +17,7 @@ namespace App.Launcher
     /// </summary>
     public class LauncherForm3 : Form
     {
-        private WebViewHost bgmManager;
+        private WebViewHost webViewHost;
 
         [DllImport("user32.dll")]
         public static extern bool ReleaseCapture();
@@ -27,23 +27,23 @@ namespace App.Launcher
         private const int HT_CAPTION = 2;
 
         private System.ComponentModel.IContainer components;
-        private PictureBox pic_cerrar;
+        private PictureBox closePictureBox;
         private Microsoft.Web.WebView2.WinForms.WebView2 webViewControl;
         private System.Windows.Forms.Button btnPlay;
-        public System.Windows.Forms.Button RetryButton;
-        private System.Windows.Forms.Panel panelP2;
-        private System.Windows.Forms.Label lblCompleto;
-        private System.Windows.Forms.Label lblActual;
-        private System.Windows.Forms.PictureBox picP2;
-        private System.Windows.Forms.Label lblFile;
-        private System.Windows.Forms.PictureBox PIC2;
+        public System.Windows.Forms.Button OptionsButton;
+        private System.Windows.Forms.Panel progressPanel;
+        private System.Windows.Forms.Label totalPercentLabel;
+        private System.Windows.Forms.Label filePercentLabel;
+        private System.Windows.Forms.PictureBox totalProgressBar;
+        private System.Windows.Forms.Label statusLabel;
+        private System.Windows.Forms.PictureBox fileProgressBar;
         public System.Windows.Forms.Button ExitButton;
         private System.Windows.Forms.Panel panelBar;
 
         public LauncherForm3()
         {
             InitializeComponent();
-            ApplySkinImages();
+            ApplyWindowInfo();
         }
 
         private void OnFormLoad(object sender, System.EventArgs e)
@@ -56,10 +56,10 @@ namespace App.Launcher
             // The language handler stays subscribed for the form's lifetime; nothing here
             // unsubscribes it.
             SettingsStore.Instance.AddLanguageChangedHandler(OnLanguageChanged);
-            bgmManager = new WebViewHost(webViewControl);
+            webViewHost = new WebViewHost(webViewControl);
             // Not awaited; the form finishes loading while the browser starts.
-            bgmManager.InitializeAsync();
-            ServerStatus.RefreshStatusAsync(lblFile);
+            webViewHost.InitializeAsync();
+            ServerStatus.RefreshStatusAsync(statusLabel);
             ContextMenuHelper.AttachContextMenu(btnPlay, OnProgress);
         }
 
@@ -85,15 +85,15 @@ namespace App.Launcher
 
         private async void OnPlayClick(object sender, EventArgs e)
         {
-            await UpdateRunner.RunUpdateAsync(btnPlay, lblFile, OnProgress);
+            await UpdateRunner.RunUpdateAsync(btnPlay, statusLabel, OnProgress);
         }
-        private void ApplySkinImages()
+        private void ApplyWindowInfo()
         {
             FontFactory.LoadFont(StringTable.GetString273(), Resources2.Usuzi_Font);
-            var settings = WindowInfoProvider.Current;
-            if (!string.IsNullOrWhiteSpace(settings.WindowTitle))
+            var info = WindowInfoProvider.Current;
+            if (!string.IsNullOrWhiteSpace(info.WindowTitle))
             {
-                this.Text = settings.WindowTitle;
+                this.Text = info.WindowTitle;
             }
             // Hidden until WebViewHost finishes its asynchronous setup, so an empty browser area
             // is never shown.
@@ -105,18 +105,18 @@ namespace App.Launcher
             ButtonStyler.Apply(
                 btnPlay, Resources2.Jugar_n, Resources2.Jugar_d, Resources2.Jugar_h, Resources2.Jugar_h);
             ButtonStyler.Apply(
-                RetryButton, Resources2.Boton_n, Resources2.Boton_n, Resources2.Boton_h, Resources2.Boton_h);
+                OptionsButton, Resources2.Boton_n, Resources2.Boton_n, Resources2.Boton_h, Resources2.Boton_h);
             ButtonStyler.Apply(
                 ExitButton, Resources2.Boton_n, Resources2.Boton_n, Resources2.Boton_h, Resources2.Boton_h);
             ButtonStyler.Apply(
-                pic_cerrar, Resources2.Cerrar_n, Resources2.Cerrar_n, Resources2.Cerrar_h, Resources2.Cerrar_h);
+                closePictureBox, Resources2.Cerrar_n, Resources2.Cerrar_n, Resources2.Cerrar_h, Resources2.Cerrar_h);
         }
 
         private void OnProgress(DownloadProgress progress)
         {
             if (!string.IsNullOrEmpty(progress.StatusKey))
             {
-                lblFile.Text = LanguageSwitcher.Translate(progress.StatusKey, SettingsStore.Instance.Current.Language, progress.Args);
+                statusLabel.Text = LanguageSwitcher.Translate(progress.StatusKey, SettingsStore.Instance.Current.Language, progress.Args);
             }
 
             // A zero or unknown size skips the update entirely, which avoids dividing by zero and
@@ -133,8 +133,8 @@ namespace App.Launcher
                 int width = (int)(368.0 * ratio);
                 int percent = (int)(100.0 * ratio);
 
-                PIC2.Width = width;
-                lblActual.Text = string.Format(StringTable.GetString208(), percent);
+                fileProgressBar.Width = width;
+                filePercentLabel.Text = string.Format(StringTable.GetString208(), percent);
             }
 
             if (progress.TotalBytes > 0)
@@ -145,15 +145,12 @@ namespace App.Launcher
                 int width = (int)(368.0 * ratio);
                 int percent = (int)(100.0 * ratio);
 
-                picP2.Width = width;
-                lblCompleto.Text = string.Format(StringTable.GetString208(), percent);
+                totalProgressBar.Width = width;
+                totalPercentLabel.Text = string.Format(StringTable.GetString208(), percent);
             }
         }
 
-        /// <summary>
-        /// Wired to the top bar panel's MouseDown, not to the close picture.
-        /// </summary>
-        private void pic_cerrar_MouseDown(object sender, MouseEventArgs e)
+        private void TitleBar_MouseDown(object sender, MouseEventArgs e)
         {
             if (e.Button == MouseButtons.Left)
             {
@@ -174,37 +171,37 @@ namespace App.Launcher
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(LauncherForm3));
-            this.pic_cerrar = new System.Windows.Forms.PictureBox();
+            this.closePictureBox = new System.Windows.Forms.PictureBox();
             this.webViewControl = new Microsoft.Web.WebView2.WinForms.WebView2();
             this.btnPlay = new System.Windows.Forms.Button();
-            this.RetryButton = new System.Windows.Forms.Button();
-            this.panelP2 = new System.Windows.Forms.Panel();
-            this.lblCompleto = new System.Windows.Forms.Label();
-            this.lblActual = new System.Windows.Forms.Label();
-            this.picP2 = new System.Windows.Forms.PictureBox();
-            this.lblFile = new System.Windows.Forms.Label();
-            this.PIC2 = new System.Windows.Forms.PictureBox();
+            this.OptionsButton = new System.Windows.Forms.Button();
+            this.progressPanel = new System.Windows.Forms.Panel();
+            this.totalPercentLabel = new System.Windows.Forms.Label();
+            this.filePercentLabel = new System.Windows.Forms.Label();
+            this.totalProgressBar = new System.Windows.Forms.PictureBox();
+            this.statusLabel = new System.Windows.Forms.Label();
+            this.fileProgressBar = new System.Windows.Forms.PictureBox();
             this.ExitButton = new System.Windows.Forms.Button();
             this.panelBar = new System.Windows.Forms.Panel();
-            ((System.ComponentModel.ISupportInitialize)(this.pic_cerrar)).BeginInit();
-            this.panelP2.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.picP2)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.PIC2)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.closePictureBox)).BeginInit();
+            this.progressPanel.SuspendLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.totalProgressBar)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.fileProgressBar)).BeginInit();
             this.panelBar.SuspendLayout();
             this.SuspendLayout();
             // 
-            // pic_cerrar
+            // closePictureBox
             // 
-            this.pic_cerrar.BackColor = System.Drawing.Color.Transparent;
-            this.pic_cerrar.BackgroundImage = global::App.Launcher.Resources2.Cerrar_n;
-            this.pic_cerrar.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
-            this.pic_cerrar.Cursor = System.Windows.Forms.Cursors.Hand;
-            this.pic_cerrar.Location = new System.Drawing.Point(748, 14);
-            this.pic_cerrar.Name = StringTable.GetString214();
-            this.pic_cerrar.Size = new System.Drawing.Size(22, 20);
-            this.pic_cerrar.TabIndex = 4;
-            this.pic_cerrar.TabStop = false;
-            this.pic_cerrar.Click += new System.EventHandler(this.OnExitClick);
+            this.closePictureBox.BackColor = System.Drawing.Color.Transparent;
+            this.closePictureBox.BackgroundImage = global::App.Launcher.Resources2.Cerrar_n;
+            this.closePictureBox.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
+            this.closePictureBox.Cursor = System.Windows.Forms.Cursors.Hand;
+            this.closePictureBox.Location = new System.Drawing.Point(748, 14);
+            this.closePictureBox.Name = StringTable.GetString214();
+            this.closePictureBox.Size = new System.Drawing.Size(22, 20);
+            this.closePictureBox.TabIndex = 4;
+            this.closePictureBox.TabStop = false;
+            this.closePictureBox.Click += new System.EventHandler(this.OnExitClick);
             // 
             // webViewControl
             // 
@@ -235,93 +232,93 @@ namespace App.Launcher
             this.btnPlay.UseVisualStyleBackColor = false;
             this.btnPlay.Click += new System.EventHandler(this.OnPlayClick);
             // 
-            // RetryButton
+            // OptionsButton
             // 
-            this.RetryButton.BackColor = System.Drawing.Color.Transparent;
-            this.RetryButton.BackgroundImage = global::App.Launcher.Resources2.Boton_n;
-            this.RetryButton.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
-            this.RetryButton.Cursor = System.Windows.Forms.Cursors.Hand;
-            this.RetryButton.FlatAppearance.BorderSize = 0;
-            this.RetryButton.FlatAppearance.MouseDownBackColor = System.Drawing.Color.Transparent;
-            this.RetryButton.FlatAppearance.MouseOverBackColor = System.Drawing.Color.Transparent;
-            this.RetryButton.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.RetryButton.Font = new System.Drawing.Font(StringTable.GetString275(), 9F, System.Drawing.FontStyle.Bold);
-            this.RetryButton.ForeColor = System.Drawing.Color.LightSteelBlue;
-            this.RetryButton.Location = new System.Drawing.Point(518, 515);
-            this.RetryButton.Name = StringTable.GetString213();
-            this.RetryButton.Size = new System.Drawing.Size(74, 22);
-            this.RetryButton.TabIndex = 1;
-            this.RetryButton.Tag = StringTable.GetString96();
-            this.RetryButton.Text = StringTable.GetString168();
-            this.RetryButton.TextAlign = System.Drawing.ContentAlignment.TopCenter;
-            this.RetryButton.UseVisualStyleBackColor = false;
-            this.RetryButton.Click += new System.EventHandler(this.OnOptionsClick);
+            this.OptionsButton.BackColor = System.Drawing.Color.Transparent;
+            this.OptionsButton.BackgroundImage = global::App.Launcher.Resources2.Boton_n;
+            this.OptionsButton.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
+            this.OptionsButton.Cursor = System.Windows.Forms.Cursors.Hand;
+            this.OptionsButton.FlatAppearance.BorderSize = 0;
+            this.OptionsButton.FlatAppearance.MouseDownBackColor = System.Drawing.Color.Transparent;
+            this.OptionsButton.FlatAppearance.MouseOverBackColor = System.Drawing.Color.Transparent;
+            this.OptionsButton.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+            this.OptionsButton.Font = new System.Drawing.Font(StringTable.GetString275(), 9F, System.Drawing.FontStyle.Bold);
+            this.OptionsButton.ForeColor = System.Drawing.Color.LightSteelBlue;
+            this.OptionsButton.Location = new System.Drawing.Point(518, 515);
+            this.OptionsButton.Name = StringTable.GetString213();
+            this.OptionsButton.Size = new System.Drawing.Size(74, 22);
+            this.OptionsButton.TabIndex = 1;
+            this.OptionsButton.Tag = StringTable.GetString96();
+            this.OptionsButton.Text = StringTable.GetString168();
+            this.OptionsButton.TextAlign = System.Drawing.ContentAlignment.TopCenter;
+            this.OptionsButton.UseVisualStyleBackColor = false;
+            this.OptionsButton.Click += new System.EventHandler(this.OnOptionsClick);
             // 
-            // panelP2
+            // progressPanel
             // 
-            this.panelP2.BackColor = System.Drawing.Color.Transparent;
-            this.panelP2.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
-            this.panelP2.Controls.Add(this.lblCompleto);
-            this.panelP2.Controls.Add(this.lblActual);
-            this.panelP2.Controls.Add(this.picP2);
-            this.panelP2.Controls.Add(this.lblFile);
-            this.panelP2.Controls.Add(this.PIC2);
-            this.panelP2.Location = new System.Drawing.Point(29, 515);
-            this.panelP2.Name = StringTable.GetString216();
-            this.panelP2.Size = new System.Drawing.Size(469, 49);
-            this.panelP2.TabIndex = 0;
+            this.progressPanel.BackColor = System.Drawing.Color.Transparent;
+            this.progressPanel.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
+            this.progressPanel.Controls.Add(this.totalPercentLabel);
+            this.progressPanel.Controls.Add(this.filePercentLabel);
+            this.progressPanel.Controls.Add(this.totalProgressBar);
+            this.progressPanel.Controls.Add(this.statusLabel);
+            this.progressPanel.Controls.Add(this.fileProgressBar);
+            this.progressPanel.Location = new System.Drawing.Point(29, 515);
+            this.progressPanel.Name = StringTable.GetString216();
+            this.progressPanel.Size = new System.Drawing.Size(469, 49);
+            this.progressPanel.TabIndex = 0;
             // 
-            // lblCompleto
+            // totalPercentLabel
             // 
-            this.lblCompleto.AutoSize = true;
-            this.lblCompleto.BackColor = System.Drawing.Color.Transparent;
-            this.lblCompleto.ForeColor = System.Drawing.Color.LightSteelBlue;
-            this.lblCompleto.Location = new System.Drawing.Point(425, 19);
-            this.lblCompleto.Name = StringTable.GetString217();
-            this.lblCompleto.Size = new System.Drawing.Size(21, 13);
-            this.lblCompleto.TabIndex = 0;
-            this.lblCompleto.Text = StringTable.GetString218();
+            this.totalPercentLabel.AutoSize = true;
+            this.totalPercentLabel.BackColor = System.Drawing.Color.Transparent;
+            this.totalPercentLabel.ForeColor = System.Drawing.Color.LightSteelBlue;
+            this.totalPercentLabel.Location = new System.Drawing.Point(425, 19);
+            this.totalPercentLabel.Name = StringTable.GetString217();
+            this.totalPercentLabel.Size = new System.Drawing.Size(21, 13);
+            this.totalPercentLabel.TabIndex = 0;
+            this.totalPercentLabel.Text = StringTable.GetString218();
             // 
-            // lblActual
+            // filePercentLabel
             // 
-            this.lblActual.AutoSize = true;
-            this.lblActual.BackColor = System.Drawing.Color.Transparent;
-            this.lblActual.ForeColor = System.Drawing.Color.LightSteelBlue;
-            this.lblActual.Location = new System.Drawing.Point(425, 32);
-            this.lblActual.Name = StringTable.GetString219();
-            this.lblActual.Size = new System.Drawing.Size(21, 13);
-            this.lblActual.TabIndex = 0;
-            this.lblActual.Text = StringTable.GetString218();
+            this.filePercentLabel.AutoSize = true;
+            this.filePercentLabel.BackColor = System.Drawing.Color.Transparent;
+            this.filePercentLabel.ForeColor = System.Drawing.Color.LightSteelBlue;
+            this.filePercentLabel.Location = new System.Drawing.Point(425, 32);
+            this.filePercentLabel.Name = StringTable.GetString219();
+            this.filePercentLabel.Size = new System.Drawing.Size(21, 13);
+            this.filePercentLabel.TabIndex = 0;
+            this.filePercentLabel.Text = StringTable.GetString218();
             // 
-            // picP2
+            // totalProgressBar
             // 
-            this.picP2.BackgroundImage = global::App.Launcher.Resources2.CompleteProgress;
-            this.picP2.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
-            this.picP2.Location = new System.Drawing.Point(54, 23);
-            this.picP2.Name = StringTable.GetString220();
-            this.picP2.Size = new System.Drawing.Size(368, 8);
-            this.picP2.TabIndex = 7;
-            this.picP2.TabStop = false;
+            this.totalProgressBar.BackgroundImage = global::App.Launcher.Resources2.CompleteProgress;
+            this.totalProgressBar.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
+            this.totalProgressBar.Location = new System.Drawing.Point(54, 23);
+            this.totalProgressBar.Name = StringTable.GetString220();
+            this.totalProgressBar.Size = new System.Drawing.Size(368, 8);
+            this.totalProgressBar.TabIndex = 7;
+            this.totalProgressBar.TabStop = false;
             // 
-            // lblFile
+            // statusLabel
             // 
-            this.lblFile.BackColor = System.Drawing.Color.Transparent;
-            this.lblFile.ForeColor = System.Drawing.Color.LightSkyBlue;
-            this.lblFile.Location = new System.Drawing.Point(51, 5);
-            this.lblFile.Name = StringTable.GetString221();
-            this.lblFile.Size = new System.Drawing.Size(368, 15);
-            this.lblFile.TabIndex = 0;
-            this.lblFile.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+            this.statusLabel.BackColor = System.Drawing.Color.Transparent;
+            this.statusLabel.ForeColor = System.Drawing.Color.LightSkyBlue;
+            this.statusLabel.Location = new System.Drawing.Point(51, 5);
+            this.statusLabel.Name = StringTable.GetString221();
+            this.statusLabel.Size = new System.Drawing.Size(368, 15);
+            this.statusLabel.TabIndex = 0;
+            this.statusLabel.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             // 
-            // PIC2
+            // fileProgressBar
             // 
-            this.PIC2.BackgroundImage = global::App.Launcher.Resources2.CurrentProgress;
-            this.PIC2.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
-            this.PIC2.Location = new System.Drawing.Point(54, 34);
-            this.PIC2.Name = StringTable.GetString223();
-            this.PIC2.Size = new System.Drawing.Size(368, 8);
-            this.PIC2.TabIndex = 6;
-            this.PIC2.TabStop = false;
+            this.fileProgressBar.BackgroundImage = global::App.Launcher.Resources2.CurrentProgress;
+            this.fileProgressBar.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
+            this.fileProgressBar.Location = new System.Drawing.Point(54, 34);
+            this.fileProgressBar.Name = StringTable.GetString223();
+            this.fileProgressBar.Size = new System.Drawing.Size(368, 8);
+            this.fileProgressBar.TabIndex = 6;
+            this.fileProgressBar.TabStop = false;
             // 
             // ExitButton
             // 
@@ -348,23 +345,23 @@ namespace App.Launcher
             // panelBar
             // 
             this.panelBar.BackColor = System.Drawing.Color.Transparent;
-            this.panelBar.Controls.Add(this.pic_cerrar);
+            this.panelBar.Controls.Add(this.closePictureBox);
             this.panelBar.Location = new System.Drawing.Point(1, 4);
             this.panelBar.Name = StringTable.GetString227();
             this.panelBar.Size = new System.Drawing.Size(790, 48);
             this.panelBar.TabIndex = 6;
-            this.panelBar.MouseDown += new System.Windows.Forms.MouseEventHandler(this.pic_cerrar_MouseDown);
+            this.panelBar.MouseDown += new System.Windows.Forms.MouseEventHandler(this.TitleBar_MouseDown);
             // 
             // LauncherForm3
             // 
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
-            this.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(12)))), ((int)(((byte)(15)))), ((int)(((byte)(12)))));
+            this.BackColor = System.Drawing.Color.FromArgb(12, 15, 12);
             this.BackgroundImage = global::App.Launcher.Resources2.MainBackground;
             this.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
             this.ClientSize = new System.Drawing.Size(792, 582);
             this.Controls.Add(this.ExitButton);
-            this.Controls.Add(this.panelP2);
-            this.Controls.Add(this.RetryButton);
+            this.Controls.Add(this.progressPanel);
+            this.Controls.Add(this.OptionsButton);
             this.Controls.Add(this.btnPlay);
             this.Controls.Add(this.webViewControl);
             this.Controls.Add(this.panelBar);
@@ -375,13 +372,13 @@ namespace App.Launcher
             this.Name = StringTable.GetString229();
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = StringTable.GetString84();
-            this.TransparencyKey = System.Drawing.Color.FromArgb(((int)(((byte)(12)))), ((int)(((byte)(15)))), ((int)(((byte)(12)))));
+            this.TransparencyKey = System.Drawing.Color.FromArgb(12, 15, 12);
             this.Load += new System.EventHandler(this.OnFormLoad);
-            ((System.ComponentModel.ISupportInitialize)(this.pic_cerrar)).EndInit();
-            this.panelP2.ResumeLayout(false);
-            this.panelP2.PerformLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.picP2)).EndInit();
-            ((System.ComponentModel.ISupportInitialize)(this.PIC2)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.closePictureBox)).EndInit();
+            this.progressPanel.ResumeLayout(false);
+            this.progressPanel.PerformLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.totalProgressBar)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.fileProgressBar)).EndInit();
             this.panelBar.ResumeLayout(false);
             this.ResumeLayout(false);
 

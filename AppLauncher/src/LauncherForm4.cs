@@ -44,7 +44,7 @@ public class LauncherForm4 : Form
     public static extern bool ReleaseCapture();
 
     [DllImport("user32.dll", EntryPoint = "SendMessage")]
-    public static extern nint SendMessage(nint p0, int p1, int p2, int p3);
+    public static extern nint SendMessage(nint hWnd, int msg, int wParam, int lParam);
 
     public LauncherForm4()
     {
@@ -56,7 +56,7 @@ public class LauncherForm4 : Form
     {
         ApplyButtonStyles();
         // Falls back to a default language when no language has been saved yet.
-        System.String language = SettingsStore.Instance.Current.Language ?? StringTable.GetString88();
+        string language = SettingsStore.Instance.Current.Language ?? StringTable.GetString88();
         LanguageSwitcher.Apply(this, language);
         SettingsStore.Instance.AddLanguageChangedHandler(this.OnLanguageChanged);
 
@@ -130,7 +130,7 @@ public class LauncherForm4 : Form
         {
             // The ratio is computed in double to avoid integer truncation, then scaled to the
             // 0..100 range of the bar. For example, 3,000 of 12,000 bytes gives 25.
-            int value = (int)((double)progress.TotalBytesDownloaded / (double)progress.TotalBytes * 100.0);
+            int value = (int)((double)progress.TotalBytesDownloaded / progress.TotalBytes * 100.0);
             // Clamped because a downloaded count above the total, or a negative count, would push
             // Value outside the bar's 0..100 range.
             value = Math.Min(100, Math.Max(0, value));

@@ -15,13 +15,13 @@ namespace App.Launcher {
     private IContainer      components;
     private Panel           TopBar;
     private Label           LabelTitle;
-    private Panel           TransparentCover;
+    private Panel           WebPanel;
     private Microsoft.Web.WebView2.WinForms.WebView2 WebView;
     private Panel           BottomBarPanel;
-    private SegmentedProgressBar progress;
-    public Button          Button2;
-    public Button          Button1;
-    public Button          Button3;
+    private SegmentedProgressBar progressBar;
+    public Button          OptionsButton;
+    public Button          UpdateButton;
+    public Button          ExitButton;
     public Label           LabelStatus;
 
     [DllImport( "user32.dll", EntryPoint = "ReleaseCapture" )]
@@ -40,34 +40,34 @@ namespace App.Launcher {
       var lang = SettingsStore.Instance.Current.Language ?? StringTable.GetString88();
       LanguageSwitcher.Apply( this, lang );
       // Registers for later language changes, which reapply the texts to this form.
-      SettingsStore.Instance.AddLanguageChangedHandler( new Action<string>( OnLanguageChanged ) );
+      SettingsStore.Instance.AddLanguageChangedHandler( OnLanguageChanged );
 
       webViewHost = new WebViewHost( WebView );
       // Not awaited, so loading continues while the web view initialises.
       webViewHost.InitializeAsync();
       ServerStatus.RefreshStatusAsync( LabelStatus );
-      ContextMenuHelper.AttachContextMenu( Button1, new Action<DownloadProgress>( OnProgress ) );
+      ContextMenuHelper.AttachContextMenu( UpdateButton, OnProgress );
     }
 
     private async void OptionsButton_Click( object sender, EventArgs e ) {
       // Hides the form while the options dialog is open and shows it again after the dialog is
       // disposed.
       Opacity = 0d;
-      DialogResult res;
+      DialogResult result;
       using ( var options = new OptionsForm4() ) {
-        res = options.ShowDialog( this );
+        result = options.ShowDialog( this );
       }
       Opacity = 1d;
 
       // Retry from the options dialog starts a run through the update button with progress
       // reporting.
-      if ( res == DialogResult.Retry ) {
-        await ContextMenuHelper.RunWithProgressAsync( Button1, new Action<DownloadProgress>( OnProgress ) );
+      if ( result == DialogResult.Retry ) {
+        await ContextMenuHelper.RunWithProgressAsync( UpdateButton, OnProgress );
       }
     }
 
     private async void UpdateButton_Click( object sender, EventArgs e ) {
-      await UpdateRunner.RunUpdateAsync( Button1, LabelStatus, new Action<DownloadProgress>( OnProgress ) );
+      await UpdateRunner.RunUpdateAsync( UpdateButton, LabelStatus, OnProgress );
     }
 
     private void ExitButton_Click( object sender, EventArgs e ) {
@@ -88,24 +88,24 @@ namespace App.Launcher {
     }
 
     private void StyleButtons() {
-      ButtonStyler.Apply( Button1, ImageResources.Button_n, ImageResources.Button_d, ImageResources.Button_h, ImageResources.Button_h );
-      ButtonStyler.Apply( Button2, ImageResources.Button_n, ImageResources.Button_d, ImageResources.Button_h, ImageResources.Button_h );
-      ButtonStyler.Apply( Button3, ImageResources.Button_n, ImageResources.Button_d, ImageResources.Button_h, ImageResources.Button_h );
+      ButtonStyler.Apply( UpdateButton, ImageResources.Button_n, ImageResources.Button_d, ImageResources.Button_h, ImageResources.Button_h );
+      ButtonStyler.Apply( OptionsButton, ImageResources.Button_n, ImageResources.Button_d, ImageResources.Button_h, ImageResources.Button_h );
+      ButtonStyler.Apply( ExitButton, ImageResources.Button_n, ImageResources.Button_d, ImageResources.Button_h, ImageResources.Button_h );
     }
 
-    private void OnProgress( DownloadProgress e ) {
-      if ( !string.IsNullOrEmpty( e.StatusKey ) )
-        LabelStatus.Text = LanguageSwitcher.Translate( e.StatusKey, SettingsStore.Instance.Current.Language, e.Args );
+    private void OnProgress( DownloadProgress progress ) {
+      if ( !string.IsNullOrEmpty( progress.StatusKey ) )
+        LabelStatus.Text = LanguageSwitcher.Translate( progress.StatusKey, SettingsStore.Instance.Current.Language, progress.Args );
 
       // A zero or unknown total leaves the bar at its last value and avoids dividing by zero.
-      if ( e.TotalBytes > 0L ) {
+      if ( progress.TotalBytes > 0L ) {
         // Computes in double so large byte counts don't overflow int. For example, 3,000,000 of
         // 12,000,000 bytes gives 25.
-        int pct = ( int )( ( double )e.TotalBytesDownloaded / ( double )e.TotalBytes * 100d );
-        // Clamped to 0..100 to match progress.Maximum, so a downloaded count above the total or
+        int pct = ( int )( ( double )progress.TotalBytesDownloaded / progress.TotalBytes * 100d );
+        // Clamped to 0..100 to match progressBar.Maximum, so a downloaded count above the total or
         // below zero never reaches the bar.
         pct = Math.Min( 100, Math.Max( 0, pct ) );
-        progress.Value = pct;
+        progressBar.Value = pct;
       }
     }
 
@@ -132,16 +132,16 @@ namespace App.Launcher {
       ComponentResourceManager resources = new ComponentResourceManager( typeof( MainForm ) );
       TopBar           = new Panel();
       LabelTitle       = new Label();
-      TransparentCover = new Panel();
+      WebPanel = new Panel();
       WebView          = new Microsoft.Web.WebView2.WinForms.WebView2();
       BottomBarPanel   = new Panel();
-      progress         = new SegmentedProgressBar();
-      Button2          = new Button();
-      Button1          = new Button();
-      Button3          = new Button();
+      progressBar      = new SegmentedProgressBar();
+      OptionsButton    = new Button();
+      UpdateButton     = new Button();
+      ExitButton       = new Button();
       LabelStatus      = new Label();
       TopBar.SuspendLayout();
-      TransparentCover.SuspendLayout();
+      WebPanel.SuspendLayout();
       BottomBarPanel.SuspendLayout();
       SuspendLayout();
       // 
@@ -168,17 +168,17 @@ namespace App.Launcher {
       LabelTitle.TabIndex           = 0;
       LabelTitle.Text               = StringTable.GetString84();
       // 
-      // TransparentCover
+      // WebPanel
       // 
-      TransparentCover.BackColor = SystemColors.Control;
-      TransparentCover.BackgroundImage = ImageResources.MainImage;
-      TransparentCover.BackgroundImageLayout = ImageLayout.Stretch;
-      TransparentCover.BorderStyle             = BorderStyle.Fixed3D;
-      TransparentCover.Controls.Add( WebView );
-      TransparentCover.Location        = new Point(6, 32);
-      TransparentCover.Name            = StringTable.GetString296();
-      TransparentCover.Size            = new Size(437, 327);
-      TransparentCover.TabIndex        = 0;
+      WebPanel.BackColor = SystemColors.Control;
+      WebPanel.BackgroundImage = ImageResources.MainImage;
+      WebPanel.BackgroundImageLayout = ImageLayout.Stretch;
+      WebPanel.BorderStyle                     = BorderStyle.Fixed3D;
+      WebPanel.Controls.Add( WebView );
+      WebPanel.Location                = new Point(6, 32);
+      WebPanel.Name                    = StringTable.GetString296();
+      WebPanel.Size                    = new Size(437, 327);
+      WebPanel.TabIndex                = 0;
       // 
       // WebView
       // 
@@ -195,93 +195,93 @@ namespace App.Launcher {
       // 
       BottomBarPanel.BackColor = Color.Transparent;
       BottomBarPanel.BorderStyle = BorderStyle.Fixed3D;
-      BottomBarPanel.Controls.Add( progress );
+      BottomBarPanel.Controls.Add( progressBar );
       BottomBarPanel.Location  = new Point(6, 365);
       BottomBarPanel.Name      = StringTable.GetString297();
       BottomBarPanel.Size      = new Size(437, 22);
       BottomBarPanel.TabIndex  = 0;
       // 
-      // progress
+      // progressBar
       // 
-      progress.BackColor = Color.FromArgb(34, 34, 34);
-      progress.Dock                   = DockStyle.Fill;
-      progress.Font                   = new Font( StringTable.GetString275(), 9F, FontStyle.Bold );
-      progress.ForeColor              = SystemColors.ActiveCaption;
-      progress.Location               = new Point(0, 0);
-      progress.Maximum                = 100;
-      progress.Name                   = StringTable.GetString220();
-      progress.SegmentCount           = 20;
-      progress.SegmentSpacing         = 2;
-      progress.Size                   = new Size(433, 18);
-      progress.TabIndex               = 0;
-      progress.TabStop                = false;
-      progress.Value                  = 0;
+      progressBar.BackColor = Color.FromArgb(34, 34, 34);
+      progressBar.Dock                = DockStyle.Fill;
+      progressBar.Font                = new Font( StringTable.GetString275(), 9F, FontStyle.Bold );
+      progressBar.ForeColor           = SystemColors.ActiveCaption;
+      progressBar.Location            = new Point(0, 0);
+      progressBar.Maximum             = 100;
+      progressBar.Name                = StringTable.GetString220();
+      progressBar.SegmentCount        = 20;
+      progressBar.SegmentSpacing      = 2;
+      progressBar.Size                = new Size(433, 18);
+      progressBar.TabIndex            = 0;
+      progressBar.TabStop             = false;
+      progressBar.Value               = 0;
       // 
-      // Button2
+      // OptionsButton
       // 
-      Button2.BackColor = Color.Transparent;
-      Button2.BackgroundImage = ImageResources.Button_n;
-      Button2.BackgroundImageLayout         = ImageLayout.Stretch;
-      Button2.Cursor                        = Cursors.Hand;
-      Button2.FlatAppearance.BorderSize     = 0;
-      Button2.FlatAppearance.MouseDownBackColor = Color.Transparent;
-      Button2.FlatAppearance.MouseOverBackColor = Color.Transparent;
-      Button2.FlatStyle                     = FlatStyle.Flat;
-      Button2.Font                          = new Font( StringTable.GetString275(), 9F, FontStyle.Bold );
-      Button2.ForeColor                     = SystemColors.Control;
-      Button2.Location                      = new Point(46, 407);
-      Button2.Name                          = StringTable.GetString213();
-      Button2.Size                          = new Size(90, 28);
-      Button2.TabIndex                      = 1;
-      Button2.Tag                           = StringTable.GetString96();
-      Button2.Text                          = StringTable.GetString168();
-      Button2.TextAlign                     = ContentAlignment.TopCenter;
-      Button2.UseVisualStyleBackColor       = false;
-      Button2.Click                         += new EventHandler(OptionsButton_Click);
+      OptionsButton.BackColor = Color.Transparent;
+      OptionsButton.BackgroundImage = ImageResources.Button_n;
+      OptionsButton.BackgroundImageLayout   = ImageLayout.Stretch;
+      OptionsButton.Cursor                  = Cursors.Hand;
+      OptionsButton.FlatAppearance.BorderSize = 0;
+      OptionsButton.FlatAppearance.MouseDownBackColor = Color.Transparent;
+      OptionsButton.FlatAppearance.MouseOverBackColor = Color.Transparent;
+      OptionsButton.FlatStyle               = FlatStyle.Flat;
+      OptionsButton.Font                    = new Font( StringTable.GetString275(), 9F, FontStyle.Bold );
+      OptionsButton.ForeColor               = SystemColors.Control;
+      OptionsButton.Location                = new Point(46, 407);
+      OptionsButton.Name                    = StringTable.GetString213();
+      OptionsButton.Size                    = new Size(90, 28);
+      OptionsButton.TabIndex                = 1;
+      OptionsButton.Tag                     = StringTable.GetString96();
+      OptionsButton.Text                    = StringTable.GetString168();
+      OptionsButton.TextAlign               = ContentAlignment.TopCenter;
+      OptionsButton.UseVisualStyleBackColor = false;
+      OptionsButton.Click                   += new EventHandler(OptionsButton_Click);
       // 
-      // Button1
+      // UpdateButton
       // 
-      Button1.BackColor = Color.Transparent;
-      Button1.BackgroundImage = ImageResources.Button_n;
-      Button1.BackgroundImageLayout         = ImageLayout.Stretch;
-      Button1.Cursor                        = Cursors.Hand;
-      Button1.FlatAppearance.BorderSize     = 0;
-      Button1.FlatAppearance.MouseDownBackColor = Color.Transparent;
-      Button1.FlatAppearance.MouseOverBackColor = Color.Transparent;
-      Button1.FlatStyle                     = FlatStyle.Flat;
-      Button1.Font                          = new Font( StringTable.GetString275(), 9F, FontStyle.Bold );
-      Button1.ForeColor                     = SystemColors.Control;
-      Button1.Location                      = new Point(221, 407);
-      Button1.Name                          = StringTable.GetString224();
-      Button1.Size                          = new Size(90, 28);
-      Button1.TabIndex                      = 2;
-      Button1.Tag                           = StringTable.GetString92();
-      Button1.Text                          = StringTable.GetString166();
-      Button1.TextAlign                     = ContentAlignment.TopCenter;
-      Button1.UseVisualStyleBackColor       = false;
-      Button1.Click                         += new EventHandler(UpdateButton_Click);
+      UpdateButton.BackColor = Color.Transparent;
+      UpdateButton.BackgroundImage = ImageResources.Button_n;
+      UpdateButton.BackgroundImageLayout    = ImageLayout.Stretch;
+      UpdateButton.Cursor                   = Cursors.Hand;
+      UpdateButton.FlatAppearance.BorderSize = 0;
+      UpdateButton.FlatAppearance.MouseDownBackColor = Color.Transparent;
+      UpdateButton.FlatAppearance.MouseOverBackColor = Color.Transparent;
+      UpdateButton.FlatStyle                = FlatStyle.Flat;
+      UpdateButton.Font                     = new Font( StringTable.GetString275(), 9F, FontStyle.Bold );
+      UpdateButton.ForeColor                = SystemColors.Control;
+      UpdateButton.Location                 = new Point(221, 407);
+      UpdateButton.Name                     = StringTable.GetString224();
+      UpdateButton.Size                     = new Size(90, 28);
+      UpdateButton.TabIndex                 = 2;
+      UpdateButton.Tag                      = StringTable.GetString92();
+      UpdateButton.Text                     = StringTable.GetString166();
+      UpdateButton.TextAlign                = ContentAlignment.TopCenter;
+      UpdateButton.UseVisualStyleBackColor  = false;
+      UpdateButton.Click                    += new EventHandler(UpdateButton_Click);
       // 
-      // Button3
+      // ExitButton
       // 
-      Button3.BackColor = Color.Transparent;
-      Button3.BackgroundImage = ImageResources.Button_n;
-      Button3.BackgroundImageLayout         = ImageLayout.Stretch;
-      Button3.Cursor                        = Cursors.Hand;
-      Button3.FlatAppearance.BorderSize     = 0;
-      Button3.FlatAppearance.MouseDownBackColor = Color.Transparent;
-      Button3.FlatAppearance.MouseOverBackColor = Color.Transparent;
-      Button3.FlatStyle                     = FlatStyle.Flat;
-      Button3.Font                          = new Font( StringTable.GetString275(), 9F, FontStyle.Bold );
-      Button3.ForeColor                     = SystemColors.Control;
-      Button3.Location                      = new Point(311, 407);
-      Button3.Name                          = StringTable.GetString246();
-      Button3.Size                          = new Size(90, 28);
-      Button3.TabIndex                      = 3;
-      Button3.Tag                           = StringTable.GetString94();
-      Button3.Text                          = StringTable.GetString167();
-      Button3.TextAlign                     = ContentAlignment.TopCenter;
-      Button3.UseVisualStyleBackColor       = false;
-      Button3.Click                         += new EventHandler(ExitButton_Click);
+      ExitButton.BackColor = Color.Transparent;
+      ExitButton.BackgroundImage = ImageResources.Button_n;
+      ExitButton.BackgroundImageLayout      = ImageLayout.Stretch;
+      ExitButton.Cursor                     = Cursors.Hand;
+      ExitButton.FlatAppearance.BorderSize  = 0;
+      ExitButton.FlatAppearance.MouseDownBackColor = Color.Transparent;
+      ExitButton.FlatAppearance.MouseOverBackColor = Color.Transparent;
+      ExitButton.FlatStyle                  = FlatStyle.Flat;
+      ExitButton.Font                       = new Font( StringTable.GetString275(), 9F, FontStyle.Bold );
+      ExitButton.ForeColor                  = SystemColors.Control;
+      ExitButton.Location                   = new Point(311, 407);
+      ExitButton.Name                       = StringTable.GetString246();
+      ExitButton.Size                       = new Size(90, 28);
+      ExitButton.TabIndex                   = 3;
+      ExitButton.Tag                        = StringTable.GetString94();
+      ExitButton.Text                       = StringTable.GetString167();
+      ExitButton.TextAlign                  = ContentAlignment.TopCenter;
+      ExitButton.UseVisualStyleBackColor    = false;
+      ExitButton.Click                      += new EventHandler(ExitButton_Click);
       // 
       // LabelStatus
       // 
@@ -303,10 +303,10 @@ namespace App.Launcher {
       ClientSize            = new Size(450, 436);
       Controls.Add( LabelStatus );
       Controls.Add( BottomBarPanel );
-      Controls.Add( Button3 );
-      Controls.Add( Button1 );
-      Controls.Add( Button2 );
-      Controls.Add( TransparentCover );
+      Controls.Add( ExitButton );
+      Controls.Add( UpdateButton );
+      Controls.Add( OptionsButton );
+      Controls.Add( WebPanel );
       Controls.Add( TopBar );
       Font                  = new Font( StringTable.GetString275(), 9F );
       FormBorderStyle       = FormBorderStyle.None;
@@ -318,7 +318,7 @@ namespace App.Launcher {
       Load                  += new EventHandler( MainForm_Load );
       TopBar.ResumeLayout(false);
       TopBar.PerformLayout();
-      TransparentCover.ResumeLayout(false);
+      WebPanel.ResumeLayout(false);
       BottomBarPanel.ResumeLayout(false);
       ResumeLayout(false);
     }

@@ -122,9 +122,9 @@ namespace AppLauncher.Tests
             {
                 SettingsStore.Instance.SetLanguage(StringTable.GetString91());
                 Dictionary<string, string> english = OptionCatalog.Languages[StringTable.GetString91()];
-                Assert.Equal(english[StringTable.GetString92()], window.Button1.Text);
-                Assert.Equal(english[StringTable.GetString96()], window.Button2.Text);
-                Assert.Equal(english[StringTable.GetString140()], window.Button1.ContextMenuStrip.Items[0].Text);
+                Assert.Equal(english[StringTable.GetString92()], window.UpdateButton.Text);
+                Assert.Equal(english[StringTable.GetString96()], window.OptionsButton.Text);
+                Assert.Equal(english[StringTable.GetString140()], window.UpdateButton.ContextMenuStrip.Items[0].Text);
                 Assert.Equal(english[StringTable.GetString140()], Find<Button>(dialog, StringTable.GetString272()).Text);
             }
         }
@@ -233,7 +233,7 @@ namespace AppLauncher.Tests
                     Assert.Equal(new[] { 670, 670 }, new[] { StringTable.GetString223(), StringTable.GetString220() }.Select(bar => Find<PictureBox>(window, bar).Width));
                     Assert.All(new[] { StringTable.GetString219(), StringTable.GetString217() }, percent => Assert.Equal(string.Format(StringTable.GetString208(), 100), Find<Label>(window, percent).Text));
 
-                    Repair(main.Button1);
+                    Repair(main.UpdateButton);
                     Assert.Equal(100, Find<SegmentedProgressBar>(main, StringTable.GetString220()).Value);
                 }
             }
@@ -244,7 +244,7 @@ namespace AppLauncher.Tests
         }
 
         [Theory]
-        [InlineData(typeof(MainForm), "Button3")]
+        [InlineData(typeof(MainForm), "ExitButton")]
         [InlineData(typeof(LauncherForm4), "ExitButton")]
         [InlineData(typeof(LauncherForm3), "ExitButton")]
         [InlineData(typeof(LauncherForm2), "ExitButton")]
