@@ -17,7 +17,7 @@ namespace App.Launcher
 			}
 			System.Windows.Forms.ContextMenuStrip contextMenuStrip = new System.Windows.Forms.ContextMenuStrip();
 			System.Windows.Forms.ToolStripMenuItem toolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem(ContextMenuHelper.GetRetryText());
-			toolStripMenuItem.Click += async delegate (object s, EventArgs e2)
+			toolStripMenuItem.Click += async delegate (object s, EventArgs e)
 			{
 				await ContextMenuHelper.RunWithProgressAsync(control, onProgress);
 			};
@@ -25,11 +25,11 @@ namespace App.Launcher
 			control.ContextMenuStrip = contextMenuStrip;
 			// Registers a callback that retranslates the menu item when the language changes, and
 			// removes it when the control is disposed.
-			Action<string> handler = delegate (string l)
+			Action<string> handler = delegate (string language)
 			{
 				try
 				{
-					toolStripMenuItem.Text = LanguageSwitcher.Translate(StringTable.GetString140(), l, Array.Empty<object>());
+					toolStripMenuItem.Text = LanguageSwitcher.Translate(StringTable.GetString140(), language, Array.Empty<object>());
 				}
 				catch
 				{
@@ -92,11 +92,11 @@ namespace App.Launcher
 			}
 			container.Controls.Add(button);
 			button.BringToFront();
-			Action<string> handler = delegate (string l)
+			Action<string> handler = delegate (string language)
 			{
 				try
 				{
-					button.Text = LanguageSwitcher.Translate(StringTable.GetString140(), l, Array.Empty<object>());
+					button.Text = LanguageSwitcher.Translate(StringTable.GetString140(), language, Array.Empty<object>());
 				}
 				catch
 				{

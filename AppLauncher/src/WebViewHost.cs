@@ -26,17 +26,17 @@ namespace App.Launcher
         {
             try
             {
-                WindowInfo cur = WindowInfoProvider.Current;
+                WindowInfo info = WindowInfoProvider.Current;
                 // No control or no configured address means nothing to show; the method returns
                 // without touching visibility.
-                if (this.webView == null || string.IsNullOrWhiteSpace(cur.WebsiteURL))
+                if (this.webView == null || string.IsNullOrWhiteSpace(info.WebsiteURL))
                 {
                     return;
                 }
                 System.Uri url;
                 // The suffix is appended only when missing, so a configured address that already
                 // ends with it is not doubled before the relative part is resolved.
-                if (!System.Uri.TryCreate(new System.Uri(cur.WebsiteURL.EndsWith(StringTable.GetString4()) ? cur.WebsiteURL : (cur.WebsiteURL + StringTable.GetString4())), StringTable.GetString351(), out url))
+                if (!System.Uri.TryCreate(new System.Uri(info.WebsiteURL.EndsWith(StringTable.GetString4()) ? info.WebsiteURL : (info.WebsiteURL + StringTable.GetString4())), StringTable.GetString351(), out url))
                 {
                     return;
                 }
@@ -91,10 +91,10 @@ namespace App.Launcher
 
         private void OnNavigationStarting(object sender, Microsoft.Web.WebView2.Core.CoreWebView2NavigationStartingEventArgs e)
         {
-            System.Uri uri2;
+            System.Uri uri;
             // Relative or unparsable addresses fall through to cancellation, as do non-http
             // schemes and other hosts.
-            if (System.Uri.TryCreate(e.Uri, System.UriKind.Absolute, out uri2) && WebViewHost.IsAllowedUri(uri2))
+            if (System.Uri.TryCreate(e.Uri, System.UriKind.Absolute, out uri) && WebViewHost.IsAllowedUri(uri))
             {
                 return;
             }
@@ -191,7 +191,7 @@ namespace App.Launcher
                 this.webView.Visible = false;
                 // The panel copies the web view's bounds, anchor and dock so it covers exactly the
                 // same area.
-                System.Windows.Forms.Panel tmpArea = new System.Windows.Forms.Panel
+                System.Windows.Forms.Panel panel = new System.Windows.Forms.Panel
                 {
                     Bounds = this.webView.Bounds,
                     Anchor = this.webView.Anchor,
@@ -224,16 +224,16 @@ namespace App.Launcher
                 {
                     WebViewHost.OnRetryClicked();
                 };
-                tmpArea.Controls.Add(lbl);
-                tmpArea.Controls.Add(btn);
+                panel.Controls.Add(lbl);
+                panel.Controls.Add(btn);
                 // Brought in front of the label, whose wide bounds could otherwise cover the
                 // button.
                 btn.BringToFront();
                 System.Action relayout;
                 relayout = delegate
                 {
-                    int w = tmpArea.ClientSize.Width;
-                    int h = tmpArea.ClientSize.Height;
+                    int w = panel.ClientSize.Width;
+                    int h = panel.ClientSize.Height;
                     // For a 400 by 300 panel the label sits at (18, 88) sized 364 by 78 and the
                     // button at (115, 170); the Max calls keep the label on screen in very small
                     // panels.
@@ -243,14 +243,14 @@ namespace App.Launcher
                 relayout();
                 // Recalculated on every resize because the panel may be docked or anchored and
                 // change size with the window.
-                tmpArea.Resize += delegate (object s, System.EventArgs e)
+                panel.Resize += delegate (object s, System.EventArgs e)
                 {
                     relayout();
                 };
-                parent.Controls.Add(tmpArea);
+                parent.Controls.Add(panel);
                 // Added to the same parent and brought to front so it sits over the hidden web
                 // view.
-                tmpArea.BringToFront();
+                panel.BringToFront();
             }
             catch
             {
