@@ -189,20 +189,17 @@ namespace App.Launcher
         /// </summary>
         private void SpanishRadioButton_CheckedChanged(object sender, EventArgs e)
         {
-            var language = StringTable.GetString88();
-            LanguageSwitcher.Apply(this, language);
+            LanguageSwitcher.Apply(this, StringTable.GetString88());
         }
 
         private void EnglishRadioButton_CheckedChanged(object sender, EventArgs e)
         {
-            var language = StringTable.GetString91();
-            LanguageSwitcher.Apply(this, language);
+            LanguageSwitcher.Apply(this, StringTable.GetString91());
         }
 
         private void ChineseRadioButton_CheckedChanged(object sender, EventArgs e)
         {
-            var language = StringTable.GetString144();
-            LanguageSwitcher.Apply(this, language);
+            LanguageSwitcher.Apply(this, StringTable.GetString144());
         }
 
         #endregion

@@ -107,18 +107,15 @@ namespace App.Launcher {
         }
 
         private void FirstLanguageRadio_CheckedChanged(object sender, System.EventArgs e) {
-            string language = StringTable.GetString88();
-            LanguageSwitcher.Apply(this, language);
+            LanguageSwitcher.Apply(this, StringTable.GetString88());
         }
 
         private void SecondLanguageRadio_CheckedChanged(object sender, System.EventArgs e) {
-            string language = StringTable.GetString91();
-            LanguageSwitcher.Apply(this, language);
+            LanguageSwitcher.Apply(this, StringTable.GetString91());
         }
 
         private void ThirdLanguageRadio_CheckedChanged(object sender, System.EventArgs e) {
-            string language = StringTable.GetString144();
-            LanguageSwitcher.Apply(this, language);
+            LanguageSwitcher.Apply(this, StringTable.GetString144());
         }
 
         protected override void Dispose(bool disposing) {

@@ -45,20 +45,17 @@ namespace App.Launcher
         private void LanguageRadioButton1_CheckedChanged(object sender, EventArgs e)
         {
             // Applied as soon as the button changes state, before anything is saved.
-            var lang = StringTable.GetString88();
-            LanguageSwitcher.Apply(this, lang);
+            LanguageSwitcher.Apply(this, StringTable.GetString88());
         }
 
         private void LanguageRadioButton2_CheckedChanged(object sender, EventArgs e)
         {
-            var lang = StringTable.GetString91();
-            LanguageSwitcher.Apply(this, lang);
+            LanguageSwitcher.Apply(this, StringTable.GetString91());
         }
 
         private void LanguageRadioButton3_CheckedChanged(object sender, EventArgs e)
         {
-            var lang = StringTable.GetString144();
-            LanguageSwitcher.Apply(this, lang);
+            LanguageSwitcher.Apply(this, StringTable.GetString144());
         }
 
         private void ApplyButtonStyles()
