@@ -132,7 +132,7 @@ namespace App.Launcher {
       ComponentResourceManager resources = new ComponentResourceManager( typeof( MainForm ) );
       TopBar           = new Panel();
       LabelTitle       = new Label();
-      WebPanel = new Panel();
+      WebPanel         = new Panel();
       WebView          = new Microsoft.Web.WebView2.WinForms.WebView2();
       BottomBarPanel   = new Panel();
       progressBar      = new SegmentedProgressBar();
